@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Net.Mail;
 using System.Globalization;
 using RestApi;
-using EnableTool.Toolkit;
 using SDK;
 using RestApi.TableDefinition;
 

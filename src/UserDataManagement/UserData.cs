@@ -1032,7 +1032,8 @@ namespace UserDataManagement
         /// <summary>
         /// The result is cached for the life of this instance, so only the first call scans the
         /// disk. If the scan throws, the clock is treated as untrusted. The check fails when the
-        /// newest file write time on c:\ is at least 24 hours later than DateTime.Now.
+        /// newest file write time in the system drive's root is at least 24 hours later than
+        /// DateTime.Now.
         /// </summary>
         internal bool VerifySystemDateAndTime()
         {
@@ -1044,7 +1045,9 @@ namespace UserDataManagement
             try
             {
                 DateTime mostRecentFileWriteTime = DateTime.MinValue;
-                DirectoryInfo rootDirectory = new DirectoryInfo("c:\\");
+                // The root of the drive the system runs from (C:\ on Windows, / elsewhere), found
+                // through the runtime's own library.
+                DirectoryInfo rootDirectory = new DirectoryInfo(Path.GetPathRoot(typeof(object).Assembly.Location));
                 int filesScanned = 0;
                 foreach (var directory in rootDirectory.GetDirectories())
                 {
@@ -1062,7 +1065,7 @@ namespace UserDataManagement
                         }
                     }
                 }
-                Debug.WriteLine(filesScanned + " files scanned in c:\\ -> Most recent file found: " + mostRecentFileWriteTime.ToString(CultureInfo.InvariantCulture));
+                Debug.WriteLine(filesScanned + " files scanned in " + rootDirectory.FullName + " -> Most recent file found: " + mostRecentFileWriteTime.ToString(CultureInfo.InvariantCulture));
 
                 TimeSpan mostRecentFileTimeToCurrentTimeDiff = mostRecentFileWriteTime - DateTime.Now;
 

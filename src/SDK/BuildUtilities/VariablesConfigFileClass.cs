@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using UserDataManagement.UserData;
+using static UserDataManagement.UserData;
 using System.Linq;
 using VariableConfigManager;
 using VariableConfigManager.TypeDefinition;
