@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using RestApi.TableDefinition;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -71,9 +72,11 @@ namespace RestApi
             // This replaces the process-wide protocol setting, so it affects every other web
             // connection the application opens after this point.
             System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+            // The service's address is the RestApiBaseAddress setting of the program's config
+            // file; without it the vendor's address is used.
             client = new HttpClient()
             {
-                BaseAddress = new System.Uri("https://api.mivalia.example/enableApi/")
+                BaseAddress = new System.Uri(ConfigurationManager.AppSettings["RestApiBaseAddress"] ?? "https://api.mivalia.example/enableApi/")
             };
             // Null members are left out of the JSON sent by Post and Update, so those fields are
             // not sent at all rather than sent as null.

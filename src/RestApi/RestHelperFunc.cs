@@ -384,7 +384,7 @@ namespace RestApi
                 foreach (string item in filesToUpload)
                 {
                     //Extract filename from the filepath
-                    string filenameLocal = item.Substring(item.LastIndexOf(@"\") + 1);
+                    string filenameLocal = Path.GetFileName(item);
                     actualFileNameUploaded = filenameLocal.Split('.')[0];
 
                     //Create final REMOTE path with filename
