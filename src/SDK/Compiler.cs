@@ -276,8 +276,9 @@ namespace SDK
                         return false;
                     }
 
-                    // Once WaitForExit returns true the readers have normally finished; this check
-                    // keeps a faulted read from throwing through .Result.
+                    // The readers may still be draining the pipes when WaitForExit returns, so both
+                    // are awaited before their results are read.
+                    System.Threading.Tasks.Task.WaitAll(consOut, consErr);
                     if (consErr.IsCompleted && !consErr.IsFaulted)
                     {
                         stdErr = consErr.Result;

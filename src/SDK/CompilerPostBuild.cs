@@ -147,6 +147,9 @@ namespace SDK
                         return false;
                     }
 
+                    // The readers may still be draining the pipes when WaitForExit returns, so both
+                    // are awaited before their results are read.
+                    System.Threading.Tasks.Task.WaitAll(consOut, consErr);
                     if (consErr.IsCompleted && !consErr.IsFaulted)
                     {
                         stdErr = consErr.Result;

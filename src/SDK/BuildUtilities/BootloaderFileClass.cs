@@ -40,7 +40,7 @@ namespace SDK.BuildUtilities
                 ProcessStartInfo dfuFileMgrProcessStartInfo = new ProcessStartInfo
                 {
                     WorkingDirectory = BuildFolderPath,
-                    FileName = Path.GetFileName(DfuManagerFilePath),
+                    FileName = Path.Combine(BuildFolderPath, Path.GetFileName(DfuManagerFilePath)),
                 };
                 Process dfuFileMgrProcess = Process.Start(dfuFileMgrProcessStartInfo);
                 // Waits without a timeout; the exit code is not checked, and success is judged

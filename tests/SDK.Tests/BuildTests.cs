@@ -1,0 +1,71 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using RestApi;
+using RestApi.TableDefinition;
+using UserDataManagement;
+using Xunit;
+
+namespace SDK.Tests
+{
+    public class BuildTests : IDisposable
+    {
+        public BuildTests()
+        {
+            TestServer.StartFresh();
+            TestServer.AcceptThisDevice("SDK-LIC-0002");
+            UserData.LicenseResponse response;
+            Assert.True(UserData.Data.InitModule(Program.MinReqSessionSetupVersion, Program.Version, UserData.SoftwareType.SDK, Path.Combine(TestPaths.NewTempFolder(), "Session_Setup.xml"), out response));
+            TestFramework.Install();
+        }
+
+        public void Dispose()
+        {
+            TestServer.Stop();
+        }
+
+        [Fact]
+        public void ReleaseBuildCreatesNumbersAndUploadsTheFirmware()
+        {
+            string project = TestFramework.CreateProject();
+            SdkModule speedControl = Program.settings.frameworkSettings.sdkModules.First();
+            Program.settings.SetUserSelectedModules(new[] { speedControl }.ToList());
+            CryptoModule.CryptFunctions.DirectoryCopyDecrypt(Program.settings.GetModulePathOrigin(speedControl), Program.settings.GetModulePathCustomer(speedControl), true);
+
+            RunWorkerCompletedEventArgs result = Build();
+            Assert.True(result.Error == null, Describe(result.Error));
+            string release = Path.Combine(project, "FirmwareRelease", "100002001");
+            Assert.Equal(release, result.Result);
+            string[] files = Directory.GetFiles(release).Select(Path.GetFileName).OrderBy(x => x).ToArray();
+            Assert.Equal(new[] { "Emerge_MC_V100002001.eef", "Emerge_MC_V100002001.xml", "VARIABLES_CONFIG_MC_Customer_V100002001.xml", "VARIABLES_CONFIG_MC_DEV_V100002001.xml" }, files);
+
+            Assert.Contains("public/BuildFolder/100002001/Emerge_MC_V100002001.eefx", RestHelperFunc.GetListOfDirectoryFiles<FileSdkBuildFolder>(""));
+            Assert.Contains("public/SoftwareReleases/XML/SDK/Emerge_MC_V100002001.xml", RestHelperFunc.GetListOfAllSoftwareDescriptionFiles());
+            Assert.Equal(UserData.Data.UniqueUserId.ToString(), RestDataProvider.Client.GetFromDatabase<SDKBuilds>("100002001").BuildFromUniqueUserId);
+
+            result = Build();
+            Assert.True(result.Error == null, Describe(result.Error));
+            Assert.True(Directory.Exists(Path.Combine(project, "FirmwareRelease", "100002002")));
+        }
+
+        internal static string Describe(Exception error)
+        {
+            SdkException sdkError = error as SdkException;
+            return sdkError == null ? error?.ToString() : sdkError.ErrorType + ": " + sdkError.ErrorExplicit;
+        }
+
+        internal static RunWorkerCompletedEventArgs Build()
+        {
+            RunWorkerCompletedEventArgs completed = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            RunWorkerCompletedEventHandler handler = (s, e) => { completed = e; done.Set(); };
+            BuildManager.Manager.BuildProcessWorker.RunWorkerCompleted += handler;
+            BuildManager.Manager.StartBuildProcess(Program.settings);
+            Assert.True(done.Wait(TimeSpan.FromMinutes(3)));
+            BuildManager.Manager.BuildProcessWorker.RunWorkerCompleted -= handler;
+            return completed;
+        }
+    }
+}
