@@ -30,10 +30,12 @@ namespace SDK.GUI
 
         /// <summary>
         /// Nothing past the licence check runs unless the check passes; every refusal closes the
-        /// window and so ends the program.
+        /// window and so ends the program. It runs once: Mono raises Shown again when the window
+        /// comes back from behind a sub-dialog.
         /// </summary>
         private void Mainform_Shown(object sender, EventArgs e)
         {
+            Shown -= Mainform_Shown;
             if (!CheckStart())
             {
                 Close();
@@ -452,7 +454,7 @@ namespace SDK.GUI
         private void InitializeComponent()
         {
             Text = "SDK";
-            Size = new System.Drawing.Size(760, 520);
+            Size = new System.Drawing.Size(800, 840);
             tabControl = new TabControl { Dock = DockStyle.Fill };
 
             TableLayoutPanel project = AddTab("Project");
