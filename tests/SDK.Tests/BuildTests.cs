@@ -50,6 +50,33 @@ namespace SDK.Tests
             Assert.True(Directory.Exists(Path.Combine(project, "FirmwareRelease", "100002002")));
         }
 
+        [Fact]
+        public void DuplicateModuleVariableStopsThePostBuild()
+        {
+            string project = TestFramework.CreateProject();
+            SdkModule speedControl = Program.settings.frameworkSettings.sdkModules.First();
+            Program.settings.SetUserSelectedModules(new[] { speedControl }.ToList());
+            CryptoModule.CryptFunctions.DirectoryCopyDecrypt(Program.settings.GetModulePathOrigin(speedControl), Program.settings.GetModulePathCustomer(speedControl), true);
+            string variables = Path.Combine(project, "SpeedControl", "SpeedControl_Variables.xml");
+            File.WriteAllText(variables, File.ReadAllText(variables).Replace("\"SpeedControl_Gain\"", "\"MC_MotorSpeed\""));
+
+            SdkException error = Assert.IsType<SdkException>(Build().Error);
+            Assert.Equal(SdkException.ErrorTypes.PostBuildError_VariableDuplicateError.ToString(), error.ErrorType);
+            Assert.Contains("MC_MotorSpeed", error.ErrorExplicit);
+        }
+
+        [Fact]
+        public void CancelStopsARunningBuild()
+        {
+            string project = TestFramework.CreateProject();
+            ProgressChangedEventHandler cancel = (s, e) => BuildManager.Manager.CancelBuildProcess();
+            BuildManager.Manager.BuildProcessWorker.ProgressChanged += cancel;
+            RunWorkerCompletedEventArgs result = Build();
+            BuildManager.Manager.BuildProcessWorker.ProgressChanged -= cancel;
+            Assert.True(result.Cancelled);
+            Assert.False(Directory.Exists(Path.Combine(project, "FirmwareRelease")));
+        }
+
         internal static string Describe(Exception error)
         {
             SdkException sdkError = error as SdkException;

@@ -40,9 +40,17 @@ namespace SDK.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
+        /// <summary>
+        /// Runs an event handler of a window as a click or tick would.
+        /// </summary>
         internal static void Call(object owner, string handler)
         {
-            owner.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(owner, new object[] { owner, EventArgs.Empty });
+            Invoke(owner, handler, owner, EventArgs.Empty);
+        }
+
+        internal static object Invoke(object owner, string method, params object[] args)
+        {
+            return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(owner, args);
         }
     }
 }
