@@ -90,7 +90,15 @@ namespace SDK.Tests
             RunWorkerCompletedEventHandler handler = (s, e) => { completed = e; done.Set(); };
             BuildManager.Manager.BuildProcessWorker.RunWorkerCompleted += handler;
             BuildManager.Manager.StartBuildProcess(Program.settings);
-            Assert.True(done.Wait(TimeSpan.FromMinutes(3)));
+            // The worker reports to the thread that started it, as to the main window's thread,
+            // so its messages are pumped while the test waits.
+            DateTime end = DateTime.Now.AddMinutes(3);
+            while (!done.IsSet && DateTime.Now < end)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(done.IsSet);
             BuildManager.Manager.BuildProcessWorker.RunWorkerCompleted -= handler;
             return completed;
         }

@@ -29,6 +29,16 @@ namespace SDK.GUI
         }
 
         /// <summary>
+        /// The build manager outlives the window, so the window stops listening to it when it goes.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            BuildManager.Manager.BuildProcessWorker.ProgressChanged -= BuildProcessWorker_ProgressChanged;
+            BuildManager.Manager.BuildProcessWorker.RunWorkerCompleted -= BuildProcessWorker_RunWorkerCompleted;
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
         /// Nothing past the licence check runs unless the check passes; every refusal closes the
         /// window and so ends the program. It runs once: Mono raises Shown again when the window
         /// comes back from behind a sub-dialog.
