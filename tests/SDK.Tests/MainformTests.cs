@@ -40,6 +40,25 @@ namespace SDK.Tests
         }
 
         [Fact]
+        public void SecondRunningCopyIsRefused()
+        {
+            Program.MultiInstanceRunning = true;
+            try
+            {
+                using (Mainform form = new Mainform())
+                using (DialogDismisser dismisser = new DialogDismisser(form))
+                {
+                    Assert.False(form.CheckStart());
+                    Assert.Equal(new[] { "Error " + new SdkException(SdkException.ErrorTypes.MultiInstanceError).ErrorCode }, dismisser.Captions);
+                }
+            }
+            finally
+            {
+                Program.MultiInstanceRunning = false;
+            }
+        }
+
+        [Fact]
         public void NewProjectIsCreatedAndOpensAgain()
         {
             string folder = TestPaths.NewTempFolder();
