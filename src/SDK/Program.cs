@@ -32,7 +32,8 @@ namespace SDK
         {
             // The count includes this process, so a result above one means at least one other
             // process with the same executable name is running.
-            MultiInstanceRunning = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)).Count() > 1;
+            string programName = Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location);
+            MultiInstanceRunning = Process.GetProcesses().Count(x => RunsProgram(x, programName)) > 1;
 
             string logErrMsg;
 
@@ -68,6 +69,24 @@ namespace SDK
             }
 
             return 0;
+        }
+
+        /// <summary>
+        /// Mono names the other processes it runs after itself, so a copy of this program that
+        /// Mono runs is found by the program file on its command line (/proc/&lt;id&gt;/cmdline).
+        /// </summary>
+        private static bool RunsProgram(Process process, string programName)
+        {
+            try
+            {
+                string commandLine = "/proc/" + process.Id + "/cmdline";
+                return process.ProcessName == programName || (process.ProcessName.StartsWith("mono") && File.Exists(commandLine)
+                    && File.ReadAllText(commandLine).Split('\0').Any(x => Path.GetFileName(x) == programName + ".exe"));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         internal static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs, bool overwriteFiles)
