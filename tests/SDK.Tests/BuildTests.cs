@@ -29,10 +29,7 @@ namespace SDK.Tests
         [Fact]
         public void ReleaseBuildCreatesNumbersAndUploadsTheFirmware()
         {
-            string project = TestFramework.CreateProject();
-            SdkModule speedControl = Program.settings.frameworkSettings.sdkModules.First();
-            Program.settings.SetUserSelectedModules(new[] { speedControl }.ToList());
-            CryptoModule.CryptFunctions.DirectoryCopyDecrypt(Program.settings.GetModulePathOrigin(speedControl), Program.settings.GetModulePathCustomer(speedControl), true);
+            string project = TestFramework.CreateProjectWithSpeedControl();
 
             RunWorkerCompletedEventArgs result = Build();
             Assert.True(result.Error == null, Describe(result.Error));
@@ -53,10 +50,7 @@ namespace SDK.Tests
         [Fact]
         public void DuplicateModuleVariableStopsThePostBuild()
         {
-            string project = TestFramework.CreateProject();
-            SdkModule speedControl = Program.settings.frameworkSettings.sdkModules.First();
-            Program.settings.SetUserSelectedModules(new[] { speedControl }.ToList());
-            CryptoModule.CryptFunctions.DirectoryCopyDecrypt(Program.settings.GetModulePathOrigin(speedControl), Program.settings.GetModulePathCustomer(speedControl), true);
+            string project = TestFramework.CreateProjectWithSpeedControl();
             string variables = Path.Combine(project, "SpeedControl", "SpeedControl_Variables.xml");
             File.WriteAllText(variables, File.ReadAllText(variables).Replace("\"SpeedControl_Gain\"", "\"MC_MotorSpeed\""));
 

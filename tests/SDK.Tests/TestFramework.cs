@@ -36,5 +36,18 @@ namespace SDK.Tests
             Program.settings.CreateAndLoadProject(folder, "Demo", Program.settings.AvailableFirmwareFrameworks.Single());
             return Path.Combine(folder, "Demo");
         }
+
+        /// <summary>
+        /// A new project with the first module selected and its template copied into the project,
+        /// as the main window's Apply does.
+        /// </summary>
+        internal static string CreateProjectWithSpeedControl()
+        {
+            string project = CreateProject();
+            SdkModule speedControl = Program.settings.frameworkSettings.sdkModules.First();
+            Program.settings.SetUserSelectedModules(new[] { speedControl }.ToList());
+            CryptoModule.CryptFunctions.DirectoryCopyDecrypt(Program.settings.GetModulePathOrigin(speedControl), Program.settings.GetModulePathCustomer(speedControl), true);
+            return project;
+        }
     }
 }
