@@ -84,7 +84,7 @@ namespace CryptoModule
             string sourcefileExtension = Path.GetExtension(sourceFile);
             if (!sourcefileExtension.StartsWith(".crypt"))
                 throw new Exception("missing .crypt file extension");
-            string replacementExtension = sourcefileExtension.Replace(".crypt", ".");
+            string replacementExtension = sourcefileExtension.Replace(".crypt", ".").TrimEnd('.');
             string newFileName = Path.GetFileNameWithoutExtension(sourceFile) + replacementExtension;
             string targetFilePath = Path.Combine(targetFolder, newFileName);
             using (var inStream = new FileStream(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -161,19 +161,22 @@ namespace CryptoModule
                 if (fileExtension.Equals(".p"))
                 {
                     RijndaelManaged cryptoImpl = GetCryptoImplementation();
-                    var infile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete);
-                    var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read);
-                    fileInputStream = new StreamReader(cs);
-                    string encryptedFileContent = fileInputStream.ReadToEnd();
-                    string[] lines = encryptedFileContent.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    cs.Close();
-                    return lines;
+                    using (var infile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
+                    using (var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read))
+                    using (fileInputStream = new StreamReader(cs))
+                    {
+                        string encryptedFileContent = fileInputStream.ReadToEnd();
+                        string[] lines = encryptedFileContent.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        return lines;
+                    }
                 }
                 else
                 {
-                    fileInputStream = new StreamReader(inputFile);
-                    string[] lines = fileInputStream.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    return lines;
+                    using (fileInputStream = new StreamReader(inputFile))
+                    {
+                        string[] lines = fileInputStream.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                        return lines;
+                    }
                 }
 
             }
@@ -194,14 +197,15 @@ namespace CryptoModule
                 if (fileExtension.Equals(".xml"))
                 {
                     RijndaelManaged cryptoImpl = GetCryptoImplementation();
-                    var infile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete);
-                    var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read);
-                    encryptedXmlFileDocument = new XmlDocument();
-                    fileInputStream = new StreamReader(cs);
-                    string encryptedFileContent = fileInputStream.ReadToEnd();
-                    cs.Close();
-                    encryptedXmlFileDocument.LoadXml(encryptedFileContent);
-                    return encryptedXmlFileDocument;
+                    using (var infile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
+                    using (var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read))
+                    using (fileInputStream = new StreamReader(cs))
+                    {
+                        encryptedXmlFileDocument = new XmlDocument();
+                        string encryptedFileContent = fileInputStream.ReadToEnd();
+                        encryptedXmlFileDocument.LoadXml(encryptedFileContent);
+                        return encryptedXmlFileDocument;
+                    }
                 }
                 else
                 {
@@ -219,28 +223,30 @@ namespace CryptoModule
         {
             MemoryStream memoryStream = new MemoryStream();
             FileInfo fi = new FileInfo(inputFile);
+            string temporaryFileNameForDFU = GetTempFilePathWithExtension(".dfu");
             try
             {
                 RijndaelManaged RMCrypto = GetCryptoImplementation();
-                var inFile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete);
-                var decryptor = new CryptoStream(inFile, RMCrypto.CreateDecryptor(), CryptoStreamMode.Read);
-                string temporaryFileNameForDFU = GetTempFilePathWithExtension(".dfu");
-                if (!File.Exists(temporaryFileNameForDFU))
+                using (var inFile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
+                using (var decryptor = new CryptoStream(inFile, RMCrypto.CreateDecryptor(), CryptoStreamMode.Read))
                 {
-                    using (Stream output = File.Create(temporaryFileNameForDFU))
+                    if (!File.Exists(temporaryFileNameForDFU))
                     {
-                        int readInt;
-                        while ((readInt = decryptor.ReadByte()) != -1)
+                        using (Stream output = File.Create(temporaryFileNameForDFU))
                         {
-                            output.WriteByte((byte)readInt);
+                            int readInt;
+                            while ((readInt = decryptor.ReadByte()) != -1)
+                            {
+                                output.WriteByte((byte)readInt);
+                            }
                         }
                     }
                 }
-                decryptor.Close();
                 return temporaryFileNameForDFU;
             }
             catch (Exception)
             {
+                File.Delete(temporaryFileNameForDFU);
                 return "";
             }
         }
@@ -346,7 +352,7 @@ namespace CryptoModule
             string sourcefileExtension = Path.GetExtension(sourceFile);
             if (sourcefileExtension.StartsWith(".crypt"))
                 throw new Exception("File already has .crypt file extension");
-            string replacementExtension = sourcefileExtension.Replace(".", ".crypt");
+            string replacementExtension = sourcefileExtension.Length == 0 ? ".crypt" : sourcefileExtension.Replace(".", ".crypt");
             string newFileName = Path.GetFileNameWithoutExtension(sourceFile) + replacementExtension;
             string targetFilePath = Path.Combine(targetFolder, newFileName);
             using (var inStream = new FileStream(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -356,15 +362,17 @@ namespace CryptoModule
                 inStream.CopyTo(encryptor);
             }
         }
+        /// <summary>
+        /// A missing input or an output that cannot be written throws to the caller.
+        /// </summary>
         internal static void EncryptXmlFile(string inputFile, string fileOutput)
         {
-            try
+            RijndaelManaged RMCrypto = GetCryptoImplementation();
+            using (FileStream fsIn = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
+            using (FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create))
+            using (CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write))
             {
-                RijndaelManaged RMCrypto = GetCryptoImplementation();
-                FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create);
-                CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write);
                 byte[] pool = new byte[1024];
-                FileStream fsIn = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete);
                 int bytesRead = fsIn.Read(pool, 0, pool.Length);
                 while (bytesRead > 0)
                 {
@@ -372,22 +380,18 @@ namespace CryptoModule
                     bytesRead = fsIn.Read(pool, 0, pool.Length);
                 }
                 cs.FlushFinalBlock();
-                cs.Close();
-                fsCrypt.Close();
-                fsIn.Close();
-            }
-            catch (Exception)
-            {
             }
         }
 
+        /// <summary>
+        /// An output that cannot be written throws to the caller.
+        /// </summary>
         internal static void EncryptPFileFromString(string inputFile, string fileOutput)
         {
-            try
+            RijndaelManaged RMCrypto = GetCryptoImplementation();
+            using (FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create))
+            using (CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write))
             {
-                RijndaelManaged RMCrypto = GetCryptoImplementation();
-                FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create);
-                CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write);
                 byte[] pool = new byte[1024];
 
                 byte[] byteArray = Encoding.UTF8.GetBytes(inputFile);
@@ -399,12 +403,6 @@ namespace CryptoModule
                     bytesRead = fsIn.Read(pool, 0, pool.Length);
                 }
                 cs.FlushFinalBlock();
-                cs.Close();
-                fsCrypt.Close();
-                fsIn.Close();
-            }
-            catch (Exception)
-            {
             }
         }
         internal static string EncryptText(string plainText)

@@ -52,6 +52,22 @@ namespace SDK.Tests
             Assert.False(BootloaderFileClass.GenerateEefxFile(folder, bin, "000102030405060708090a0b0c0d0e0f", fileKey, "100001002", SdkHardware.HARDWARE_TYPE_MC, "3", "Emerge_MC_V"));
         }
 
+        [Fact]
+        public void EncryptedFolderCopiesBackWholeAndWriteErrorsReachTheCaller()
+        {
+            string folder = TestPaths.NewTempFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "plain"));
+            File.WriteAllText(Path.Combine(folder, "plain", "Makefile"), "all: firmware");
+            CryptFunctions.DirectoryCopyEncrypt(Path.Combine(folder, "plain"), Path.Combine(folder, "crypt"), true);
+            CryptFunctions.DirectoryCopyDecrypt(Path.Combine(folder, "crypt"), Path.Combine(folder, "copy"), true);
+            Assert.Equal("all: firmware", File.ReadAllText(Path.Combine(folder, "copy", "Makefile")));
+
+            string output = Path.Combine(folder, "out.eef");
+            Assert.ThrowsAny<IOException>(() => CryptFunctions.EncryptXmlFile(Path.Combine(folder, "missing.dfu"), output));
+            Assert.False(File.Exists(output));
+            Assert.ThrowsAny<IOException>(() => CryptFunctions.EncryptPFileFromString("<a/>", Path.Combine(folder, "no-folder", "out.xml")));
+        }
+
         internal static byte[] Hex(string hex)
         {
             return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
