@@ -229,14 +229,17 @@ namespace RestApi
                 throw new ArgumentException("keyName or keyValue must be set!");
 
             //build Path
-            StringBuilder sbPath = new StringBuilder(absolutePath);
-            // Key name and value go into the query unencoded; EscapeUriString leaves '&', '=' and
-            // '?' as they are, so a value holding them changes the query.
-            sbPath.AppendFormat("?keyName={0}&keyValue={1}", keyName, keyValue);
-            string escapedAbsolutePath = Uri.EscapeUriString(sbPath.ToString());
+            StringBuilder sbPath = new StringBuilder(Uri.EscapeUriString(absolutePath));
+            // Key name and value are encoded as query values, so '&', '=', '#' or '?' in them
+            // stay part of the value.
+            sbPath.AppendFormat("?keyName={0}&keyValue={1}", Uri.EscapeDataString(keyName), Uri.EscapeDataString(keyValue));
+            string escapedAbsolutePath = sbPath.ToString();
 
             //create content
             HttpContent content = new StringContent(JsonConvert.SerializeObject(value, jsonSerializationSettings));
+            // Sent as JSON, as Post does.
+            content.Headers.Remove("Content-Type");
+            content.Headers.Add("Content-Type", "application/json");
 
             //send Http-Request
             HttpResponseMessage response = client.PutAsync(escapedAbsolutePath, content).Result;
@@ -287,11 +290,11 @@ namespace RestApi
                 return default(T);
 
             //build Path
-            StringBuilder sbPath = new StringBuilder(absolutePath);
-            // The trailing '%' makes the server match any value that starts with keyValue.
-            // EscapeUriString then encodes it as "%25", so the server gets a literal percent.
-            sbPath.AppendFormat("?keyName={0}&keyValue={1}%", keyName, keyValue);
-            string escapedAbsolutePath = Uri.EscapeUriString(sbPath.ToString());
+            StringBuilder sbPath = new StringBuilder(Uri.EscapeUriString(absolutePath));
+            // The trailing '%' makes the server match any value that starts with keyValue. It is
+            // sent encoded as "%25", so the server gets a literal percent.
+            sbPath.AppendFormat("?keyName={0}&keyValue={1}%25", Uri.EscapeDataString(keyName), Uri.EscapeDataString(keyValue));
+            string escapedAbsolutePath = sbPath.ToString();
 
             //send Http-Request
             HttpResponseMessage response = client.GetAsync(escapedAbsolutePath).Result;
@@ -318,10 +321,10 @@ namespace RestApi
             paths.TryGetValue(typeof(EcuLicenseTemplate), out string absolutePath);
             List<EcuLicenseTemplate> retVal = new List<EcuLicenseTemplate>();
 
-            StringBuilder sbPath = new StringBuilder(absolutePath);
+            StringBuilder sbPath = new StringBuilder(Uri.EscapeUriString(absolutePath));
             if (filterParams.EcuType == null || filterParams.EcuType.Equals(""))
                 throw new ArgumentException("EcuType must be specified!");
-            sbPath.AppendFormat("?ecuType={0}", filterParams.EcuType);
+            sbPath.AppendFormat("?ecuType={0}", Uri.EscapeDataString(filterParams.EcuType));
 
             //go through all attributes of "filter-class"
             Type genericType = typeof(EcuLicenseTemplate);
@@ -343,10 +346,10 @@ namespace RestApi
                 // is never null, so it is always added with its current value.
                 if (item.GetValue(filterParams) != null)
                     if (!item.GetValue(filterParams).Equals(""))
-                        sbPath.AppendFormat("&{0}={1}", jsonPropertyName, item.GetValue(filterParams));
+                        sbPath.AppendFormat("&{0}={1}", jsonPropertyName, Uri.EscapeDataString(item.GetValue(filterParams).ToString()));
             }
 
-            string escapedAbsolutePath = Uri.EscapeUriString(sbPath.ToString());
+            string escapedAbsolutePath = sbPath.ToString();
 
             //send Http-Request
             HttpResponseMessage response = client.GetAsync(escapedAbsolutePath).Result;
@@ -381,9 +384,9 @@ namespace RestApi
                 return default(T);
 
             //build Path
-            StringBuilder sbPath = new StringBuilder(absolutePath);
-            sbPath.AppendFormat("?keyName={0}&keyValue={1}", keyName, keyValue);
-            string escapedAbsolutePath = Uri.EscapeUriString(sbPath.ToString());
+            StringBuilder sbPath = new StringBuilder(Uri.EscapeUriString(absolutePath));
+            sbPath.AppendFormat("?keyName={0}&keyValue={1}", Uri.EscapeDataString(keyName), Uri.EscapeDataString(keyValue));
+            string escapedAbsolutePath = sbPath.ToString();
 
             //send Http-Request
             HttpResponseMessage response = client.GetAsync(escapedAbsolutePath).Result;
@@ -433,11 +436,11 @@ namespace RestApi
             if (key == null || key.Equals(""))
                 return default(T);
 
-            StringBuilder sbPath = new StringBuilder(absolutePath);
-            // The key is added as a path segment, for example ".../Access_Control/abc", not as a
-            // query, so a key holding '/' reaches a deeper path.
-            sbPath.AppendFormat("/{0}", key);
-            string escapedAbsolutePath = Uri.EscapeUriString(sbPath.ToString());
+            StringBuilder sbPath = new StringBuilder(Uri.EscapeUriString(absolutePath));
+            // The key is added as one encoded path segment, for example ".../Access_Control/abc",
+            // not as a query.
+            sbPath.AppendFormat("/{0}", Uri.EscapeDataString(key));
+            string escapedAbsolutePath = sbPath.ToString();
 
             //send Http-Request
             HttpResponseMessage response = client.GetAsync(escapedAbsolutePath).Result;

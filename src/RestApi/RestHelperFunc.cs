@@ -687,8 +687,8 @@ namespace RestApi
                             //intputstring should not contain commas (<comma>) --> use quotation marks (<quote>) around that input
                             string inputString = prop.GetValue(rep).ToString();
                             // The separator is ";", so only values containing it are wrapped in
-                            // quotes.
-                            if (inputString.Contains(';')) { newLine += QUOTE + inputString + QUOTE; }
+                            // quotes, with their own quotes doubled.
+                            if (inputString.Contains(';')) { newLine += QUOTE + inputString.Replace(QUOTE, QUOTE + QUOTE) + QUOTE; }
                             else { newLine += inputString; }
                         }
                         else { newLine += "NULL"; }
@@ -879,9 +879,10 @@ namespace RestApi
             {
                 ListOfUsersToParse.AddRange(ListOfUsers.FindAll(item => item.ProjectCode.Equals(Fleetmanager.ProjectCode)));
 
-                // The manager's own pool must exist in AllLicensePools; Find returns null
-                // otherwise and the next line dereferences it.
+                // Without a pool of the manager's own, only the users of the own project count.
                 var AssociatedLicensePool = AllLicensePools.Find(item => item.ProjectCode.Equals(Fleetmanager.ProjectCode));
+                if (AssociatedLicensePool == null)
+                    return ListOfUsersToParse;
 
                 var PrjCodesToParse = AssociatedLicensePool.FleetManagerProjectCode.Split(',');
                 foreach (string PrjCode in PrjCodesToParse)
@@ -908,7 +909,7 @@ namespace RestApi
 
         /// <summary>
         /// Returns the manager's own pool first, then each listed pool that exists, each project
-        /// code once. Codes with no pool are ignored.
+        /// code once. Codes with no pool are ignored, and a manager without a pool gets an empty list.
         /// </summary>
         internal static List<RestApi.TableDefinition.AccessControl> GetAssociatedLicensePoolsToFleetmanager(RestApi.TableDefinition.SessionSetup Fleetmanager, List<AccessControl> AllLicensePools)
         {
@@ -917,6 +918,8 @@ namespace RestApi
             if (Fleetmanager.IsFleetManager == "1")
             {
                 var AssociatedLicensePool = AllLicensePools.Find(item => item.ProjectCode.Equals(Fleetmanager.ProjectCode));
+                if (AssociatedLicensePool == null)
+                    return AssociatedLicensePools;
 
                 var PrjCodes = AssociatedLicensePool.FleetManagerProjectCode.Split(',');
                 AssociatedLicensePools.Add(AssociatedLicensePool);

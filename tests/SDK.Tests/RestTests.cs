@@ -73,5 +73,15 @@ namespace SDK.Tests
             Assert.Contains("jane.developer@example.com", mail);
             Assert.Contains("ABC123", mail);
         }
+
+        [Fact]
+        public void FleetManagerWithoutAPoolGetsNoPoolsAndTheUsersOfTheOwnProject()
+        {
+            SessionSetup manager = new SessionSetup { IsFleetManager = "1", ProjectCode = "NO-POOL" };
+            List<AccessControl> pools = new List<AccessControl> { new AccessControl { ProjectCode = "DEV-PROJECT-01", FleetManagerProjectCode = "" } };
+            Assert.Empty(RestHelperFunc.GetAssociatedLicensePoolsToFleetmanager(manager, pools));
+            List<SessionSetup> users = new List<SessionSetup> { manager, new SessionSetup { ProjectCode = "DEV-PROJECT-01" } };
+            Assert.Equal(new[] { manager }, RestHelperFunc.GetAssociatedUsersToFleetmanager(manager, users, pools));
+        }
     }
 }
