@@ -192,8 +192,8 @@ namespace SDK
 
 		/// <summary>
 		/// Builds the next software version as a 3-digit hardware code, then the 3-digit licence
-		/// prefix, then a 3-digit running number. Returns null if the licence checks fail or the
-		/// server has no build records at all.
+		/// prefix, then a 3-digit running number. Returns null if the licence checks fail. The
+		/// first build of a prefix gets running number 001.
 		/// </summary>
 		private string GetNewSoftwareReleaseVersion()
 		{
@@ -247,7 +247,7 @@ namespace SDK
 			// check if there is some entries
 			if (allFirmwareBuilds.Count == 0)
 			{
-				return null;
+				return searchPrefix + "001";
 			}
 
 			// search for firmware version fits to the search prefix
@@ -1260,28 +1260,30 @@ namespace SDK
 			string line;
 
 			// Read the file line by line.  
-			StreamReader file = new StreamReader(versionContainfFilePath);
-			while ((line = file.ReadLine()) != null)
+			using (StreamReader file = new StreamReader(versionContainfFilePath))
 			{
-				// cut out white spaces, even beginning tabs (\t)
-				string editedLine = Regex.Replace(line, @"\t|\n|\r", "");
-				editedLine = editedLine.Replace(" ", "");
-
-				// check if it's the variable declaration that contains the version
-				if (!(editedLine.Contains(versionContaingVariableName)))
+				while ((line = file.ReadLine()) != null)
 				{
-					// version containing variable was not found in current line, next...
-					continue;
+					// cut out white spaces, even beginning tabs (\t)
+					string editedLine = Regex.Replace(line, @"\t|\n|\r", "");
+					editedLine = editedLine.Replace(" ", "");
+
+					// check if it's the variable declaration that contains the version
+					if (!(editedLine.Contains(versionContaingVariableName)))
+					{
+						// version containing variable was not found in current line, next...
+						continue;
+					}
+
+					// cut the version value string out of the code line
+					int index = editedLine.IndexOf('=');
+					// A line with no '=' gives index −1, and the substring then starts at 0 and drops
+					// one trailing character.
+					string version = editedLine.Substring(index + 1, editedLine.Length - 2 - index);
+
+					// return version value
+					return version;
 				}
-
-				// cut the version value string out of the code line
-				int index = editedLine.IndexOf('=');
-				// A line with no '=' gives index −1, and the substring then starts at 0 and drops
-				// one trailing character.
-				string version = editedLine.Substring(index + 1, editedLine.Length - 2 - index);
-
-				// return version value
-				return version;
 			}
 			return "";
 		}

@@ -46,10 +46,11 @@ namespace SDK
         /// </summary>
         internal void CallPostBuildScript(Settings settings)
         {
-            string postBuildInputHexFile = settings.FirmwareHexFilePathCompilerPreMerge;
-            string postBuildFirmwareOutputBin = settings.FirmwareBinFilePathCompiler;
-            string postBuildBootloaderFirmwareInput = settings.BootloaderFirmwareFilePathInput;
-            string postBuildOutputHexFile = settings.FirmwareHexFilePathCompilerPostMerge;
+            // The file paths are quoted, as they go into the tools' command lines.
+            string postBuildInputHexFile = "\"" + settings.FirmwareHexFilePathCompilerPreMerge + "\"";
+            string postBuildFirmwareOutputBin = "\"" + settings.FirmwareBinFilePathCompiler + "\"";
+            string postBuildBootloaderFirmwareInput = "\"" + settings.BootloaderFirmwareFilePathInput + "\"";
+            string postBuildOutputHexFile = "\"" + settings.FirmwareHexFilePathCompilerPostMerge + "\"";
             string firmwareStartOfSection = settings.frameworkSettings.FirmwareStartOfSection;
             string firmwareEndOfSection = settings.frameworkSettings.FirmwareEndOfSection;
             string firmwareEndOfSectionEef = settings.frameworkSettings.FirmwareEndOfSectionEef;
@@ -70,8 +71,8 @@ namespace SDK
             // "Output_crc.hex" and "Output_bootloader.bin" in the compiler folder.
             string newHexTempFile = Path.GetFileNameWithoutExtension(settings.FirmwareHexFilePathCompilerPreMerge);
 
-            var crcHexFilePath = Path.Combine(settings.CompilerFolderPath, newHexTempFile + "_crc.hex");
-            var bootloaderBinWithCrcFilePath = Path.Combine(settings.CompilerFolderPath, newHexTempFile + "_bootloader.bin");
+            var crcHexFilePath = "\"" + Path.Combine(settings.CompilerFolderPath, newHexTempFile + "_crc.hex") + "\"";
+            var bootloaderBinWithCrcFilePath = "\"" + Path.Combine(settings.CompilerFolderPath, newHexTempFile + "_bootloader.bin") + "\"";
 
             Logging.WriteToLog(Logging.LoggingMsg.Standard, "Converting hex output to binary file for eefx file generation");
             // Crops to the range from start to end, fills gaps with 0xFF, and shifts by minus

@@ -16,15 +16,12 @@ namespace SDK
         {
             get
             {
-                // Only Running or WaitingForActivation counts as busy. A queued task in any other
-                // state would allow a second upload.
+                // A task counts as busy until it has completed, queued ones included.
                 if (ReportTask == null)
                 {
                     return false;
                 }
-                else return
-                        ReportTask.Status == TaskStatus.Running ||
-                        ReportTask.Status == TaskStatus.WaitingForActivation;
+                else return !ReportTask.IsCompleted;
             }
         }
         internal static void ReportError(Exception ex)
@@ -39,18 +36,21 @@ namespace SDK
             Logging.CreateNewLogFile(out currentLogFile);
 
             // When an upload is already running, this error is only logged locally and is not
-            // queued.
-            if (ReportTaskIsRunning)
+            // queued. The check and the start are one step for all threads.
+            lock (ReportTaskLock)
             {
-                Logging.WriteToLog(Logging.LoggingMsg.Error, "Could not upload report since task is already running.");
-
-            }
-            else
-            {
-                ReportTask = Task.Run(() =>
+                if (ReportTaskIsRunning)
                 {
-                    UploadErrorReport(ex, currentLogFile);
-                });
+                    Logging.WriteToLog(Logging.LoggingMsg.Error, "Could not upload report since task is already running.");
+
+                }
+                else
+                {
+                    ReportTask = Task.Run(() =>
+                    {
+                        UploadErrorReport(ex, currentLogFile);
+                    });
+                }
             }
         }
         
@@ -86,7 +86,7 @@ namespace SDK
             using (SHA256 sha256Hash = SHA256.Create())
             {
                 // ComputeHash - returns byte array  
-                string hashString = DateTime.Now.ToString() + up.UniqueDeviceId; // a little modification to increase private information protection and uniqueness of the log file
+                string hashString = DateTime.Now.ToString("o") + up.UniqueDeviceId; // a little modification to increase private information protection and uniqueness of the log file
                 byte[] byteArray = Encoding.Unicode.GetBytes(hashString);
                 // The id changes with each report and device. It is a 64-character uppercase hex
                 // string from the 32-byte hash.
@@ -139,6 +139,7 @@ namespace SDK
         }
 
         private static Task ReportTask;
+        private static readonly object ReportTaskLock = new object();
 
     }
 }

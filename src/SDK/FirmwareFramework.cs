@@ -1019,7 +1019,7 @@ namespace SDK
             // Read crypted from disk
             try
             {
-                using (FileStream fs = new FileStream(path, FileMode.Open))
+                using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     using (CryptoStream cryptoStream = new CryptoStream(fs, cryptoScheme.CreateDecryptor(), CryptoStreamMode.Read))
                     {

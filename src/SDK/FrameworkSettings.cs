@@ -109,7 +109,7 @@ namespace SDK
                        
             try
             {
-                using (FileStream fileStream = new FileStream(path, FileMode.Open))
+                using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
                 using (CryptoStream cryptoStream = new CryptoStream(fileStream, aesCrypto.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(FrameworkSettings));

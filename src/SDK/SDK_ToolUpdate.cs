@@ -159,9 +159,9 @@ namespace SDK
         /// </summary>
         private void BackgroundWorkerDownload_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // On cancellation or failure Finished stays false. If DoWork threw, reading e.Result
-            // throws.
-            UpdateResult updateResult = e.Result as UpdateResult;
+            // On cancellation or failure Finished stays false. If DoWork threw, e.Result cannot be
+            // read, and subscribers get an unfinished result.
+            UpdateResult updateResult = e.Error == null ? e.Result as UpdateResult : new UpdateResult();
             RaiseEventOnUIThread(DownloadCompleted, new object[] { updateResult });
         }
 
@@ -250,6 +250,10 @@ namespace SDK
         /// </summary>
         private void RaiseEventOnUIThread(Delegate theEvent, object[] args)
         {
+            // An event without subscribers is null.
+            if (theEvent == null)
+                return;
+
             foreach (Delegate d in theEvent.GetInvocationList())
             {
                 ISynchronizeInvoke syncer = d.Target as ISynchronizeInvoke;

@@ -32,6 +32,8 @@ namespace SDK.Tests
             string today = DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss");
 
             Assert.Equal("100002001", nextVersion());
+            File.WriteAllText(Path.Combine(TestServer.DataFolder, "database", "Emerge", "SDK_BUILDS.json"), "[]");
+            Assert.Equal("100002001", nextVersion());
 
             Post("100002005", "2020-01-01 10-00-00");
             Post("100001007", today);
@@ -119,6 +121,20 @@ namespace SDK.Tests
             SdkException error = Assert.Throws<SdkException>(() => SoftwareDescriptionFileClass.UpdateAddresses(ref variables, mapVariables));
             Assert.Equal(SdkException.ErrorTypes.PostBuildError_VariablesNotFoundInCode.ToString(), error.ErrorType);
             Assert.Contains("Missing_Var", error.ErrorExplicit);
+        }
+
+        [Fact]
+        public void VariableWithoutDescriptionOrAddressTakesNothingFromTheOneBefore()
+        {
+            string file = Path.Combine(TestPaths.NewTempFolder(), "Variables.xml");
+            File.WriteAllText(file, "<ddRoot><ddObj Kind=\"Variable\" Name=\"First\"><ddProperty Name=\"Description\">Speed</ddProperty>" +
+                "<ddProperty Name=\"Type\">UInt8</ddProperty><ddProperty Name=\"Address\">0x20000000</ddProperty><ddProperty Name=\"Min\">0</ddProperty>" +
+                "<ddProperty Name=\"Max\">9</ddProperty></ddObj><ddObj Kind=\"Variable\" Name=\"Second\" /></ddRoot>");
+            List<TargetLinkDDVariable> variables;
+            using (DialogDismisser dismisser = new DialogDismisser())
+                variables = TargetLinkDDFileClass.GetVariables(file);
+            Assert.Equal(new[] { "Speed", "UBYTE", "0x20000000", "9" }, new[] { variables[0].LongIdentifier, variables[0].Datatype, variables[0].Address, variables[0].UpperLimit });
+            Assert.Equal(new[] { "", "", "", "" }, new[] { variables[1].LongIdentifier, variables[1].Datatype, variables[1].Address, variables[1].UpperLimit });
         }
 
         private static object Private(string method, params object[] args)

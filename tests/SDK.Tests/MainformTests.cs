@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -117,6 +118,21 @@ namespace SDK.Tests
                 keilPath.Text = otherKeil;
                 form.buttonSaveSettings_Click(form, EventArgs.Empty);
                 Assert.Equal(otherKeil, Properties.Settings.Default.KeilCompilerPath);
+            }
+        }
+
+        [Fact]
+        public void BuildProgressFollowsTheWholeBarWhenOnlyAStripIsRepainted()
+        {
+            using (Mainform form = new Mainform())
+            using (Bitmap image = new Bitmap(600, 24))
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                ProgressBar bar = DialogDismisser.Field<ProgressBar>(form, "progressBarBuild");
+                bar.Value = 50;
+                DialogDismisser.Invoke(bar, "OnPaint", new PaintEventArgs(graphics, new Rectangle(500, 0, 100, 24)));
+                Assert.Equal(Color.SteelBlue.ToArgb(), image.GetPixel(200, 12).ToArgb());
+                Assert.NotEqual(Color.SteelBlue.ToArgb(), image.GetPixel(400, 12).ToArgb());
             }
         }
 

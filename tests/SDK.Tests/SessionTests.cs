@@ -41,17 +41,34 @@ namespace SDK.Tests
             Assert.StartsWith("V1.1.0 (2026-12-01):", notes);
 
             UpdateResult result = null;
-            update.DownloadProgressChanged += e => { };
             update.DownloadCompleted += e => result = e;
-            Assert.True(update.StartDownloadAsync());
-            for (int i = 0; i < 400 && result == null; i++)
+            Func<UpdateResult> download = () =>
             {
-                Application.DoEvents();
-                Thread.Sleep(25);
-            }
-            Assert.True(result.Finished);
-            Assert.True(File.Exists(Path.Combine(result.DownloadFolderPath, "ReleaseInfo.txt")));
+                result = null;
+                Assert.True(update.StartDownloadAsync());
+                for (int i = 0; i < 400 && result == null; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(25);
+                }
+                return result;
+            };
+            Assert.True(download().Finished);
+            string releaseInfo = Path.Combine(result.DownloadFolderPath, "ReleaseInfo.txt");
+            Assert.True(File.Exists(releaseInfo));
             Assert.EndsWith(Path.Combine("Updates", "1.1.0"), result.DownloadFolderPath);
+
+            // A file that can't be written ends the download unfinished.
+            File.Delete(releaseInfo);
+            Directory.CreateDirectory(releaseInfo);
+            try
+            {
+                Assert.False(download().Finished);
+            }
+            finally
+            {
+                Directory.Delete(releaseInfo);
+            }
         }
 
         [Fact]

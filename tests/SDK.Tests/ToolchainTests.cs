@@ -19,6 +19,8 @@ namespace SDK.Tests
         {
             TestFramework.CreateProject();
             Settings settings = Program.settings;
+            // The build folder lies in the user's temp folder, whose path may hold a space.
+            settings.buildSettings.SdkBuildFolderName = "SDK Build";
             settings.SetUserSelectedModules(settings.frameworkSettings.sdkModules.Take(1).ToList());
             string sample = Path.Combine(TestServer.RepositoryRoot, "stubs", "framework", "SampleMC");
             if (Directory.Exists(settings.SdkBuildFolderPath))

@@ -46,6 +46,7 @@ namespace SDK.BuildUtilities
                 // Waits without a timeout; the exit code is not checked, and success is judged
                 // only by the .dfu files found afterwards.
                 dfuFileMgrProcess.WaitForExit();
+                dfuFileMgrProcess.Dispose();
 
                 // Also picks up .dfu files left from earlier runs, and each of them is encrypted.
                 string[] dfuFilePaths = Directory.GetFiles(Path.Combine(new[] { BuildFolderPath }), "*.dfu", SearchOption.TopDirectoryOnly);

@@ -22,7 +22,7 @@ namespace SDK.BuildUtilities
         {
 
             //Create tempFile in output folder
-            string tempFile = Path.Combine(BuildFolderPath, Path.GetFileName(Path.GetTempFileName()));
+            string tempFile = Path.Combine(BuildFolderPath, Path.GetRandomFileName());
 
             try
             {

@@ -39,15 +39,16 @@ namespace SDK.BuildUtilities
 
             // extract the description
             #region Extract Description,Type,Adress,Min,Max,Unit,LSB
-            string desc = "";
-            string type = "";
-            string adress = "";
-            string vunit = "";
-            string vlsb = "";
-            string vmin = "";
-            string vmax = "";
             foreach (XmlNode variable in allvariables)
             {
+                // Each variable starts empty, so a missing property takes nothing from the one before.
+                string desc = "";
+                string type = "";
+                string adress = "";
+                string vunit = "";
+                string vlsb = "";
+                string vmin = "";
+                string vmax = "";
                 //Variable name
                 string varname = variable.Attributes["Name"].Value;
                 try
@@ -83,7 +84,7 @@ namespace SDK.BuildUtilities
                 }
                 try
                 {
-                    // A missing Address leaves the field as it was and is not logged.
+                    // A missing Address leaves the field empty and is not logged.
                     adress = variable.SelectSingleNode("ddProperty[@Name='Address']").InnerText;
                 }
                 catch (NullReferenceException)

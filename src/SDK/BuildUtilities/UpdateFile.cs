@@ -161,6 +161,7 @@ namespace SDK.BuildUtilities
             }
             catch (Exception)
             {
+                fileStream.Close();
                 throw new InvalidDataException("failed loading the file, is the key valid?");
             }
 

@@ -115,9 +115,8 @@ namespace SDK.BuildUtilities
                     try
                     {
                         newRegex = new Regex(regextemplateExposed, RegexOptions.IgnoreCase);
-                        // Runs on the full line, comment text included; the check before it only
-                        // decides whether to run.
-                        matchedRegex = newRegex.Match(line);
+                        // Runs on the text before any comment, as the check before it does.
+                        matchedRegex = newRegex.Match(commentcheck);
 
                         if (matchedRegex.Success)
                         {

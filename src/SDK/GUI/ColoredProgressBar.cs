@@ -33,17 +33,18 @@ namespace SDK.GUI
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Rectangle rec = e.ClipRectangle;
+            Rectangle rec = this.ClientRectangle;
             SolidBrush b = new SolidBrush(this.BackColor);
-            // The clip width is scaled by Value/Maximum, leaving 4 pixels of margin: a width of
+            // The client width is scaled by Value/Maximum, leaving 4 pixels of margin: a width of
             // 200 at Value 50 of 100 gives 96.
             rec.Width = (int)(rec.Width * (((double)Value / (double)Maximum))) - 4;
 
             if (ProgressBarRenderer.IsSupported)
-                ProgressBarRenderer.DrawHorizontalBar(e.Graphics, e.ClipRectangle);
+                ProgressBarRenderer.DrawHorizontalBar(e.Graphics, this.ClientRectangle);
 
             rec.Height = rec.Height - 4;
-            e.Graphics.FillRectangle(b, 1, 1, e.ClipRectangle.Width - 2, e.ClipRectangle.Height - 2);
+            e.Graphics.FillRectangle(b, 1, 1, this.ClientRectangle.Width - 2, this.ClientRectangle.Height - 2);
+            b.Dispose();
 
             if (UseGradient)
             {
@@ -55,12 +56,14 @@ namespace SDK.GUI
                                              45f);
 
                 e.Graphics.FillRectangle(lgb, 2, 2, rec.Width, rec.Height);
+                lgb.Dispose();
             }
             else
             {
                 SolidBrush brush = new SolidBrush(this.ForeColor);
                 
                 e.Graphics.FillRectangle(brush, 2, 2, rec.Width, rec.Height);
+                brush.Dispose();
             }
 
         }
