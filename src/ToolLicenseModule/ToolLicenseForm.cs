@@ -746,6 +746,7 @@ namespace ToolLicenseModule
             else if (textBoxEmail.Text.Count() > 99)
             {
                 errorProvider1.SetError(textBoxEmail, ToolLicenseFormResource.str_ToolLicenseForm_ValidateDataErrorCharLimit);
+                returnValue = false;
             } 
             else
             {
@@ -1089,8 +1090,9 @@ namespace ToolLicenseModule
             }
 
             // Find min value in temp array and return it
-            double oldestVersion = ETVersions.Min();
-            // The minimum across all pools.
+            double oldestVersion = ETVersions.DefaultIfEmpty(double.MaxValue).Min();
+            // The minimum across all pools. When no pool gives a version, the highest value keeps
+            // the form closed as for a tool that is too old.
             return oldestVersion;
         }
 
@@ -1130,9 +1132,10 @@ namespace ToolLicenseModule
             // Only specific cultures are used, since each one maps to a region.
             foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
-                // The region comes from the culture's LCID. Duplicates are filtered by English
-                // name with a linear scan, so the work grows with the square of the culture count.
-                RegionInfo country = new RegionInfo(ci.LCID);
+                // The region comes from the culture's name, which custom cultures without an own
+                // LCID have too. Duplicates are filtered by English name with a linear scan, so the
+                // work grows with the square of the culture count.
+                RegionInfo country = new RegionInfo(ci.Name);
                 if (listRegionInfo.Where(p => p.EnglishName == country.EnglishName).Count() == 0)
                     listRegionInfo.Add(country);
             }
@@ -1160,6 +1163,9 @@ namespace ToolLicenseModule
             if (disposing && components != null) {
                 components.Dispose ();
             }
+            // The validation timer is not in components, so it is stopped and released here.
+            if (disposing)
+                _timerValidate.Dispose();
 
             // The base call disposes the form and the controls it holds.
             base.Dispose (disposing);

@@ -67,15 +67,30 @@ namespace SDK.Tests
         }
 
         [Fact]
+        public void EmptyPoolTableKeepsTheEntriesOff()
+        {
+            File.WriteAllText(Path.Combine(TestServer.DataFolder, "database", "ET_Licenses", "Access_Control.json"), "[]");
+            using (ToolLicenseForm form = new ToolLicenseForm(ToolLicenseForm.ToolLic.SDK))
+            using (DialogDismisser dismisser = new DialogDismisser(form))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.False(DialogDismisser.Field<TextBox>(form, "textBoxProjectId").Enabled);
+            }
+        }
+
+        [Fact]
         public void EnableToolVariantOffersSkipWithoutSdkLicenceId()
         {
-            using (ToolLicenseForm form = OpenForm(ToolLicenseForm.ToolLic.EnableTool))
+            ToolLicenseForm form = OpenForm(ToolLicenseForm.ToolLic.EnableTool);
+            using (form)
             {
                 Assert.True(DialogDismisser.Field<Button>(form, "buttonSkip").Visible);
                 Assert.False(DialogDismisser.Field<TextBox>(form, "textBoxSdkLicenseId").Visible);
                 DialogDismisser.Call(form, "buttonSkip_Click");
                 Assert.NotEqual(DialogResult.OK, form.DialogResult);
             }
+            Assert.False(DialogDismisser.Field<Timer>(form, "_timerValidate").Enabled);
         }
 
         private static ToolLicenseForm OpenForm(ToolLicenseForm.ToolLic variant)
