@@ -97,7 +97,6 @@ namespace CryptoModule
         internal static string DecryptEtLogFile(string inputFile)
         {
             StringBuilder decryptedToReturn = new StringBuilder();
-            FileInfo fi = new FileInfo(inputFile);
             try
             {
                 string words;
@@ -126,14 +125,13 @@ namespace CryptoModule
         internal static XmlDocument DecryptXmlFile(string inputFile)
         {
             XmlDocument stateDoc = new XmlDocument();
-            FileInfo infile = new FileInfo(inputFile);
             FileStream fs = new FileStream(inputFile,
                 FileMode.Open, FileAccess.Read, FileShare.Read);
 
             try
             {
-                RijndaelManaged RMCrypto = GetCryptoImplementation();
-                var cs = new CryptoStream(fs, RMCrypto.CreateDecryptor(), CryptoStreamMode.Read);
+                RijndaelManaged cryptoImplementation = GetCryptoImplementation();
+                var cs = new CryptoStream(fs, cryptoImplementation.CreateDecryptor(), CryptoStreamMode.Read);
                 var sr = new StreamReader(cs);
 
 
@@ -165,17 +163,14 @@ namespace CryptoModule
                     using (var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read))
                     using (fileInputStream = new StreamReader(cs))
                     {
-                        string encryptedFileContent = fileInputStream.ReadToEnd();
-                        string[] lines = encryptedFileContent.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                        return lines;
+                        return fileInputStream.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     }
                 }
                 else
                 {
                     using (fileInputStream = new StreamReader(inputFile))
                     {
-                        string[] lines = fileInputStream.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                        return lines;
+                        return fileInputStream.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                     }
                 }
 
@@ -192,7 +187,7 @@ namespace CryptoModule
             try
             {
                 StreamReader fileInputStream;
-                XmlDocument encryptedXmlFileDocument;
+                XmlDocument decryptedXmlFileDocument;
                 string fileExtension = Path.GetExtension(inputFile);
                 if (fileExtension.Equals(".xml"))
                 {
@@ -201,16 +196,15 @@ namespace CryptoModule
                     using (var cs = new CryptoStream(infile, cryptoImpl.CreateDecryptor(), CryptoStreamMode.Read))
                     using (fileInputStream = new StreamReader(cs))
                     {
-                        encryptedXmlFileDocument = new XmlDocument();
-                        string encryptedFileContent = fileInputStream.ReadToEnd();
-                        encryptedXmlFileDocument.LoadXml(encryptedFileContent);
-                        return encryptedXmlFileDocument;
+                        decryptedXmlFileDocument = new XmlDocument();
+                        decryptedXmlFileDocument.LoadXml(fileInputStream.ReadToEnd());
+                        return decryptedXmlFileDocument;
                     }
                 }
                 else
                 {
-                    encryptedXmlFileDocument = new XmlDocument();
-                    return encryptedXmlFileDocument;
+                    decryptedXmlFileDocument = new XmlDocument();
+                    return decryptedXmlFileDocument;
                 }
             }
             catch (Exception ex)
@@ -221,14 +215,12 @@ namespace CryptoModule
         }
         internal static string DecryptEEFFile(string inputFile)
         {
-            MemoryStream memoryStream = new MemoryStream();
-            FileInfo fi = new FileInfo(inputFile);
             string temporaryFileNameForDFU = GetTempFilePathWithExtension(".dfu");
             try
             {
-                RijndaelManaged RMCrypto = GetCryptoImplementation();
+                RijndaelManaged cryptoImplementation = GetCryptoImplementation();
                 using (var inFile = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
-                using (var decryptor = new CryptoStream(inFile, RMCrypto.CreateDecryptor(), CryptoStreamMode.Read))
+                using (var decryptor = new CryptoStream(inFile, cryptoImplementation.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     if (!File.Exists(temporaryFileNameForDFU))
                     {
@@ -256,13 +248,13 @@ namespace CryptoModule
             var fileName = Guid.NewGuid().ToString() + extension;
             return Path.Combine(path, fileName);
         }
-        internal static bool IsEncrypted(string _xmlFilePath)
+        internal static bool IsEncrypted(string xmlFilePath)
         {
 
             try
             {
-                XmlDocument ex = new XmlDocument();
-                ex.Load(_xmlFilePath);
+                XmlDocument document = new XmlDocument();
+                document.Load(xmlFilePath);
                 return false;
             }
             catch (Exception)
@@ -367,17 +359,17 @@ namespace CryptoModule
         /// </summary>
         internal static void EncryptXmlFile(string inputFile, string fileOutput)
         {
-            RijndaelManaged RMCrypto = GetCryptoImplementation();
+            RijndaelManaged cryptoImplementation = GetCryptoImplementation();
             using (FileStream fsIn = new FileStream(inputFile, FileMode.Open, FileAccess.Read, FileShare.Delete))
             using (FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create))
-            using (CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write))
+            using (CryptoStream cs = new CryptoStream(fsCrypt, cryptoImplementation.CreateEncryptor(), CryptoStreamMode.Write))
             {
-                byte[] pool = new byte[1024];
-                int bytesRead = fsIn.Read(pool, 0, pool.Length);
+                byte[] buffer = new byte[1024];
+                int bytesRead = fsIn.Read(buffer, 0, buffer.Length);
                 while (bytesRead > 0)
                 {
-                    cs.Write(pool, 0, bytesRead);
-                    bytesRead = fsIn.Read(pool, 0, pool.Length);
+                    cs.Write(buffer, 0, bytesRead);
+                    bytesRead = fsIn.Read(buffer, 0, buffer.Length);
                 }
                 cs.FlushFinalBlock();
             }
@@ -386,21 +378,20 @@ namespace CryptoModule
         /// <summary>
         /// An output that cannot be written throws to the caller.
         /// </summary>
-        internal static void EncryptPFileFromString(string inputFile, string fileOutput)
+        internal static void EncryptPFileFromString(string inputText, string fileOutput)
         {
-            RijndaelManaged RMCrypto = GetCryptoImplementation();
+            RijndaelManaged cryptoImplementation = GetCryptoImplementation();
             using (FileStream fsCrypt = new FileStream(fileOutput, FileMode.Create))
-            using (CryptoStream cs = new CryptoStream(fsCrypt, RMCrypto.CreateEncryptor(), CryptoStreamMode.Write))
+            using (CryptoStream cs = new CryptoStream(fsCrypt, cryptoImplementation.CreateEncryptor(), CryptoStreamMode.Write))
             {
-                byte[] pool = new byte[1024];
+                byte[] buffer = new byte[1024];
 
-                byte[] byteArray = Encoding.UTF8.GetBytes(inputFile);
-                MemoryStream fsIn = new MemoryStream(byteArray);
-                int bytesRead = fsIn.Read(pool, 0, pool.Length);
+                MemoryStream inputStream = new MemoryStream(Encoding.UTF8.GetBytes(inputText));
+                int bytesRead = inputStream.Read(buffer, 0, buffer.Length);
                 while (bytesRead > 0)
                 {
-                    cs.Write(pool, 0, bytesRead);
-                    bytesRead = fsIn.Read(pool, 0, pool.Length);
+                    cs.Write(buffer, 0, bytesRead);
+                    bytesRead = inputStream.Read(buffer, 0, buffer.Length);
                 }
                 cs.FlushFinalBlock();
             }
