@@ -76,7 +76,6 @@ namespace VariableConfigManager
                             VariableGroup variableGroup = new VariableGroup();
                             variableGroup.GroupName = variableGroupNode.Name;
 
-                            XmlNodeList variableList = variableGroupNode.ChildNodes;
                             List<string> names = new List<string>();
                             foreach (XmlNode variableNode in variableGroupNode.ChildNodes)
                             {
@@ -146,7 +145,7 @@ namespace VariableConfigManager
                         // holds the attributes LoadConfigFromFile reads back.
                         writer.WriteStartElement("Variables");
                         writer.WriteAttributeString("ConnectToHardwareType", ConfigToSave.HwType.ToString());
-                        writer.WriteAttributeString("Description", ConfigToSave.Description.ToString());
+                        writer.WriteAttributeString("Description", ConfigToSave.Description);
                         writer.WriteAttributeString("User_Role", ConfigToSave.UserRole.ToString());
                         writer.WriteAttributeString("OEM_Client_ID", ConfigToSave.OemClientId.ToString());
                         writer.WriteAttributeString("Sub_Client_ID", ConfigToSave.SubClientId.ToString());
@@ -262,14 +261,14 @@ namespace VariableConfigManager
         /// <summary>
         /// Gets all variable names from all variable groups out of the specified config.
         /// </summary>
-        /// <param name="Configs">Config to analyze</param>
+        /// <param name="Config">Config to analyze</param>
         /// <returns>Returns all variable names contained inside the config.</returns>
-        internal static List<string> GetAllVariableNames(VariableConfig Configs)
+        internal static List<string> GetAllVariableNames(VariableConfig Config)
         {
             List<string> returnList = new List<string>();
             // Throws if VariablesGroups is null. Duplicate names found in different groups are
             // kept.
-            foreach (VariableGroup group in Configs.VariablesGroups)
+            foreach (VariableGroup group in Config.VariablesGroups)
             {
                 if (group.VariableNames != null)
                 {
@@ -322,8 +321,8 @@ namespace VariableConfigManager
                     //Make sure no doublicates are added
                     foreach (VariableConfig Config in afterRoleFilter)
                     {
-                        // Equals is not overridden in the code shown, so this check only removes
-                        // duplicates of the same instance when several permissions match it.
+                        // Equals is not overridden, so this check only removes duplicates of the
+                        // same instance when several permissions match it.
                         if (!configs.Exists(item => item.Equals(Config)))
                         {
                             configs.Add(Config);

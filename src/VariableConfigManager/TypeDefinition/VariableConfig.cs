@@ -26,7 +26,7 @@ namespace VariableConfigManager.TypeDefinition
 
         public List<VariableGroup> VariablesGroups { get; set; }
 
-        internal VariableConfig(int HwType, string Description, string FileName, int UserRole, int OemClientId, int SubClientId, int ProjectId, string DirectoyPath, List<VariableGroup> VariableGroup)
+        internal VariableConfig(int HwType, string Description, string FileName, int UserRole, int OemClientId, int SubClientId, int ProjectId, string DirectoryPath, List<VariableGroup> VariablesGroups)
         {
             this.UserRole = UserRole;
             this.OemClientId = OemClientId;
@@ -34,7 +34,7 @@ namespace VariableConfigManager.TypeDefinition
             this.ProjectId = ProjectId;
             this.HwType = HwType;
             this.Description = Description;
-            this.DirectoryPath = DirectoyPath;
+            this.DirectoryPath = DirectoryPath;
             this.FileName = FileName;
 
             // CreationDate and CreationTool describe the current run. The loader and
@@ -42,10 +42,10 @@ namespace VariableConfigManager.TypeDefinition
             this.CreationDate = DateTime.Now.ToString();
             this.CreationTool = Assembly.GetExecutingAssembly().GetName().Name + " V" + Assembly.GetExecutingAssembly().GetName().Version ;
 
-            this.VariablesGroups = VariableGroup;
+            this.VariablesGroups = VariablesGroups;
         }
 
-        internal VariableConfig(int HwType, string Description, string FileName, int UserRole, int OemClientId, int SubClientId, int ProjectId, string DirectoyPath) :  this( HwType,  Description,  FileName,  UserRole,  OemClientId,  SubClientId,  ProjectId,  DirectoyPath, new List<VariableGroup>())
+        internal VariableConfig(int HwType, string Description, string FileName, int UserRole, int OemClientId, int SubClientId, int ProjectId, string DirectoryPath) :  this( HwType,  Description,  FileName,  UserRole,  OemClientId,  SubClientId,  ProjectId,  DirectoryPath, new List<VariableGroup>())
         {  
         }
 
