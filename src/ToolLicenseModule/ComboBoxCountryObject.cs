@@ -1,11 +1,4 @@
-#define DEBUG
-
-using System.Windows.Forms;
-using System.Net.Mail;
 using System.Globalization;
-using RestApi;
-using SDK;
-using RestApi.TableDefinition;
 
 namespace ToolLicenseModule
 {

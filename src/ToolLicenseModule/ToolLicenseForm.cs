@@ -125,8 +125,7 @@ namespace ToolLicenseModule
             // A new resource manager is created on every call, and the timer may call this twice
             // per tick.
             ComponentResourceManager resources = new ComponentResourceManager(typeof(ToolLicenseForm));
-            string text = resources.GetString(control.Name + ".Text");
-            return text;
+            return resources.GetString(control.Name + ".Text");
         }
 
         /// <summary>
@@ -208,7 +207,7 @@ namespace ToolLicenseModule
         /// earlier request, or blank for a new registration. Early returns after DisableEntryFields
         /// leave the form open but inert.
         /// </summary>
-        private void EnableToolLicenseForm_Load(object sender, EventArgs e)
+        private void ToolLicenseForm_Load(object sender, EventArgs e)
         {
             // Set when an SDK form finds a stored user without an SDK id, so the earlier license
             // request is still looked up below.
@@ -996,7 +995,7 @@ namespace ToolLicenseModule
             {
                 // The search starts from the box's parent, the table panel, and uses the form's
                 // active control as the starting point.
-                Control parentControl = (sender as TextBox).Parent;
+                Control parentControl = tb.Parent;
                 // Move forward to the next tab stop like TAB (nested controls, wrap around)
                 parentControl.SelectNextControl(this.ActiveControl, true, true, true, true);
                 // Marking the key handled stops it from being processed any further.
@@ -1036,7 +1035,7 @@ namespace ToolLicenseModule
             if (e.KeyCode == Keys.Enter && !String.IsNullOrEmpty(cb.Text))
             {
                 // The search starts from the combo box's parent, the table panel.
-                Control parentControl = (sender as ComboBox).Parent;
+                Control parentControl = cb.Parent;
                 // Move forward to the next tab stop like TAB (nested controls, wrap around)
                 parentControl.SelectNextControl(this.ActiveControl, true, true, true, true);
                 // Marking the key handled stops it from being processed any further.
@@ -1644,7 +1643,7 @@ namespace ToolLicenseModule
 			this.helpProvider1.SetShowHelp(this, ((bool)(resources.GetObject("$this.ShowHelp"))));
 			// Load runs when the form is first shown, after the constructor has already enabled
 			// the timer.
-			this.Load += new System.EventHandler(this.EnableToolLicenseForm_Load);
+			this.Load += new System.EventHandler(this.ToolLicenseForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox_MailSendOkay)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox_verificationOkay)).EndInit();
