@@ -186,10 +186,9 @@ namespace RestApi
         /// <returns> true = success, false = failure</returns>
         public bool Post<T>(T value) where T : ClassDef
         {
-            Type tempType = typeof(T);
             // A type not in the table leaves the path null, and escaping a null path throws before
             // any request is sent.
-            paths.TryGetValue(tempType, out string absolutePath);
+            paths.TryGetValue(typeof(T), out string absolutePath);
             string escapedAbsolutePath = Uri.EscapeUriString(absolutePath);
             HttpContent content = new StringContent(JsonConvert.SerializeObject(value, jsonSerializationSettings));
             // StringContent sets a text/plain content type with a charset, so it is removed and
@@ -221,8 +220,7 @@ namespace RestApi
         /// <returns>true = success, false = failure</returns>
         public bool Update<T>(string keyName, string keyValue, T value) where T : ClassDef
         {
-            Type tempType = typeof(T);
-            paths.TryGetValue(tempType, out string absolutePath);
+            paths.TryGetValue(typeof(T), out string absolutePath);
 
             //check if keyName and keyValue are set
             if (keyName == null || keyName.Equals("") || keyValue == null || keyValue.Equals(""))
@@ -644,17 +642,16 @@ namespace RestApi
         /// <summary>
         /// send Delete-Request to server - to delete an license request
         /// </summary>
-        /// <param name="LicenseRequest">LicenseRequest to delete on the server</param>
+        /// <param name="licenseRequest">LicenseRequest to delete on the server</param>
         /// <returns> true = success, false = failure</returns>
-        public bool Delete(LicenseRequest LicenseRequest)
+        public bool Delete(LicenseRequest licenseRequest)
         {
-            Type tempType = typeof(LicenseRequest);
-            paths.TryGetValue(tempType, out string absolutePath);
+            paths.TryGetValue(typeof(LicenseRequest), out string absolutePath);
             string escapedAbsolutePath = Uri.EscapeUriString(absolutePath);
             //add requestId to URI
             escapedAbsolutePath += "/";
             // The sequential number is added after escaping, so it goes into the URI as it is.
-            escapedAbsolutePath += LicenseRequest.SequentialNumber;
+            escapedAbsolutePath += licenseRequest.SequentialNumber;
 
             HttpResponseMessage response = client.DeleteAsync(escapedAbsolutePath).Result;
 

@@ -166,7 +166,7 @@ namespace RestApi
 
         internal static List<string> GetListOfAllEnableToolReleaseFiles()
         {
-            return GetListOfDirectoryFiles<FileEnableToolReleases>(""); ;
+            return GetListOfDirectoryFiles<FileEnableToolReleases>("");
         }
 
         internal static List<string> GetListOfEnableToolVersionFiles(string swVersion)
@@ -253,7 +253,7 @@ namespace RestApi
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Catched in UploadFileToFleetFolder: " + e);
+                Debug.WriteLine("Catched in UploadSoftwareDescriptionFile: " + e);
                 return false;
             }
         }
@@ -269,7 +269,7 @@ namespace RestApi
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Catched in UploadFileToFleetFolder: " + e);
+                Debug.WriteLine("Catched in UploadFileBuildFolder: " + e);
                 return false;
             }
         }
@@ -324,7 +324,7 @@ namespace RestApi
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Catched in UploadFileToSdkErrorReports: " + e);
+                Debug.WriteLine("Catched in UploadFileToErrorReportsLogs: " + e);
                 return false;
             }
         }
@@ -349,7 +349,7 @@ namespace RestApi
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Catched in UploadFileToFleetFolder: " + e);
+                Debug.WriteLine("Catched in UploadFileToSoftwareReleasePackage: " + e);
                 return false;
             }
         }
@@ -409,7 +409,7 @@ namespace RestApi
             }
             catch (Exception e)
             {
-                Debug.WriteLine("Catched in DownloadFileList: " + e);
+                Debug.WriteLine("Catched in UploadFileList: " + e);
                 return false;
             }
 
@@ -450,17 +450,17 @@ namespace RestApi
             {
                 var myReleaseNotes = RestDataProvider.Client.GetFromDatabase<ReleaseNotesEnableTool>(_etVersion);
 
-                string _temp = myReleaseNotes.EN;
+                string releaseNotes = myReleaseNotes.EN;
                 string releaseDate = myReleaseNotes.ReleaseDate;
 
                 // Both the English text and the release date must be present before notes are
                 // shown.
-                if (_temp.Equals("") || releaseDate.Equals(""))
+                if (releaseNotes.Equals("") || releaseDate.Equals(""))
                 {
                     return "No release notes were found for Enable-Tool V" + _etVersion + "\n";
                 }
 
-                return "V" + _etVersion + " (" + releaseDate + "):\n" + _temp;
+                return "V" + _etVersion + " (" + releaseDate + "):\n" + releaseNotes;
             }
             catch (Exception e)
             {
@@ -475,15 +475,15 @@ namespace RestApi
             {
                 var myReleaseNotes = RestDataProvider.Client.GetFromDatabase<ReleaseNotesSdk>(_sdkVersion);
 
-                string _temp = myReleaseNotes.EN;
+                string releaseNotes = myReleaseNotes.EN;
                 string releaseDate = myReleaseNotes.ReleaseDate;
 
-                if (_temp.Equals("") || releaseDate.Equals(""))
+                if (releaseNotes.Equals("") || releaseDate.Equals(""))
                 {
                     return "No release notes were found for SDK V" + _sdkVersion + "\n";
                 }
 
-                return "V" + _sdkVersion + " (" + releaseDate + "):\n" + _temp;
+                return "V" + _sdkVersion + " (" + releaseDate + "):\n" + releaseNotes;
             }
             catch (Exception e)
             {
@@ -499,15 +499,15 @@ namespace RestApi
             {
                 var myReleaseNotes = RestDataProvider.Client.GetFromDatabase<ReleaseNotesSoftware>(_softwareReleasePackage);
 
-                string _temp = myReleaseNotes.EN;
+                string releaseNotes = myReleaseNotes.EN;
                 string releaseDate = myReleaseNotes.ReleaseDate;
 
-                if (_temp.Equals("") || releaseDate.Equals(""))
+                if (releaseNotes.Equals("") || releaseDate.Equals(""))
                 {
                     return "No release notes were found for software release package " + _softwareReleasePackage + "\n";
                 }
 
-                return "V" + _softwareReleasePackage + " (" + releaseDate + "):\n" + _temp;
+                return "V" + _softwareReleasePackage + " (" + releaseDate + "):\n" + releaseNotes;
             }
             catch (Exception e)
             {
@@ -532,9 +532,8 @@ namespace RestApi
 
                 using (var message = new MailMessage())
                 {
-                    string _adr = address.Replace(',', ';');
-                    string[] adr = _adr.Split(';');
-                    foreach (string item in adr)
+                    string[] addresses = address.Replace(',', ';').Split(';');
+                    foreach (string item in addresses)
                     {
                         // An address that MailAddressCollection cannot parse throws here. The
                         // outer catch turns that into false, and nothing is sent.
@@ -607,9 +606,8 @@ namespace RestApi
         {
             try
             {
-                var reqData = new EcuLicenseRequest();
                 //we use serialize/deserialize for a deep copy
-                reqData = JsonConvert.DeserializeObject<EcuLicenseRequest>(JsonConvert.SerializeObject(licenseInfo));
+                var reqData = JsonConvert.DeserializeObject<EcuLicenseRequest>(JsonConvert.SerializeObject(licenseInfo));
 
                 reqData.User = userData.LicensingDatabaseUsername;
                 reqData.Password = userData.LicensingDatabasePassword;
@@ -619,13 +617,12 @@ namespace RestApi
                 reqData.DeviceID = deviceID;
                 // A successful post alone is not trusted. The stored licence is fetched again and
                 // must match the device and hold a non-empty licence.
-                bool Result = RestDataProvider.Client.Post(reqData);
-                if (Result)
+                if (RestDataProvider.Client.Post(reqData))
                 {
-                    var License = GetEcuLicense(reqData.DeviceID);
-                    if (License.DeviceID == reqData.DeviceID && License.License != "" && License.License != null)
+                    var license = GetEcuLicense(reqData.DeviceID);
+                    if (license.DeviceID == reqData.DeviceID && license.License != "" && license.License != null)
                     {
-                        return License;
+                        return license;
                     }
                     return null;
                 }
@@ -901,7 +898,7 @@ namespace RestApi
 
 
 
-        internal static List<RestApi.TableDefinition.AccessControl> GetAssociatedLicensePoolsToFleetmanager(RestApi.TableDefinition.SessionSetup Fleetmanager)
+        internal static List<AccessControl> GetAssociatedLicensePoolsToFleetmanager(SessionSetup Fleetmanager)
         {
             List<AccessControl> AllLicensePools = RestDataProvider.Client.Get<AccessControl>();
             return GetAssociatedLicensePoolsToFleetmanager(Fleetmanager, AllLicensePools);
@@ -911,7 +908,7 @@ namespace RestApi
         /// Returns the manager's own pool first, then each listed pool that exists, each project
         /// code once. Codes with no pool are ignored, and a manager without a pool gets an empty list.
         /// </summary>
-        internal static List<RestApi.TableDefinition.AccessControl> GetAssociatedLicensePoolsToFleetmanager(RestApi.TableDefinition.SessionSetup Fleetmanager, List<AccessControl> AllLicensePools)
+        internal static List<AccessControl> GetAssociatedLicensePoolsToFleetmanager(SessionSetup Fleetmanager, List<AccessControl> AllLicensePools)
         {
             List<AccessControl> AssociatedLicensePools = new List<AccessControl>();
 
@@ -926,13 +923,12 @@ namespace RestApi
                 
                 foreach (var PrjCode in PrjCodes)
                 {
-                    var temp = AllLicensePools.Find(item => item.ProjectCode.Equals(PrjCode));
+                    var licensePool = AllLicensePools.Find(item => item.ProjectCode.Equals(PrjCode));
 
-                    if (temp != null && !AssociatedLicensePools.Exists(item => item.ProjectCode.Equals(PrjCode))) 
+                    if (licensePool != null && !AssociatedLicensePools.Exists(item => item.ProjectCode.Equals(PrjCode))) 
                     { 
-                        AssociatedLicensePools.Add(temp);
+                        AssociatedLicensePools.Add(licensePool);
                     }
-                    temp = null;
                 }
             }
 
@@ -949,7 +945,7 @@ namespace RestApi
         {
             try
             {
-                RestApi.TableDefinition.SessionSetup myData = RestDataProvider.Client.Get<RestApi.TableDefinition.SessionSetup>("uniqueUserId", "11111");
+                SessionSetup myData = RestDataProvider.Client.Get<SessionSetup>("uniqueUserId", "11111");
 
                 //If we couldnt access DB, a dummy entry is returned, but: UniqueUserId == "" || null
                 if (myData != null && myData.UniqueUserId == "11111")

@@ -20,7 +20,7 @@ namespace RestApi.TableDefinition
             foreach (PropertyInfo pi in propsInfo)
             {
                 PrimaryPropertyAttribute pa = (PrimaryPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(PrimaryPropertyAttribute));
-                if (pa != null && pa.IsPrimaryAttribute == true)
+                if (pa != null && pa.IsPrimaryAttribute)
                 {
                     JsonPropertyAttribute jsonProp = (JsonPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(JsonPropertyAttribute));
 
@@ -51,10 +51,8 @@ namespace RestApi.TableDefinition
             foreach (PropertyInfo pi in propsInfo)
             {
                 PrimaryPropertyAttribute pa = (PrimaryPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(PrimaryPropertyAttribute));
-                if (pa != null && pa.IsPrimaryAttribute == true)
+                if (pa != null && pa.IsPrimaryAttribute)
                 {
-                    JsonPropertyAttribute jsonProp = (JsonPropertyAttribute)Attribute.GetCustomAttribute(pi, typeof(JsonPropertyAttribute));
-
                     primPropCounter++;
 
                     //This will only work if the Property has a string value type

@@ -49,7 +49,7 @@ namespace RestApi.TableDefinition
             string date = ProdDay.PadLeft(2, '0') + "." + ProdMonth.PadLeft(2, '0') + "." + ProdYear;
             // On a failed parse, result stays DateTime.MinValue and that is what the method
             // returns; the success flag is not checked.
-            bool b = DateTime.TryParseExact(date, "dd.MM.yyyy", null, System.Globalization.DateTimeStyles.None, out DateTime result);
+            DateTime.TryParseExact(date, "dd.MM.yyyy", null, System.Globalization.DateTimeStyles.None, out DateTime result);
             return result;
         }
         public void SetProdDate(DateTime ProdDate)

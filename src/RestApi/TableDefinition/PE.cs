@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using RestApi.TableDefinition;
 
 namespace RestApi.TableDefinition
 {
