@@ -173,8 +173,7 @@ namespace SDK
 			try
 			{
 				// try to load session setup with non existing UniqueUserId
-				RestApi.TableDefinition.SessionSetup result;
-				result = RestApi.RestDataProvider.Client.Get<RestApi.TableDefinition.SessionSetup>("uniqueUserId", "11111");
+				RestApi.TableDefinition.SessionSetup result = RestApi.RestDataProvider.Client.Get<RestApi.TableDefinition.SessionSetup>("uniqueUserId", "11111");
 
 				// Check result
 				if ((result == null) || (result.UniqueUserId == null) || (result.UniqueUserId == ""))
@@ -299,11 +298,11 @@ namespace SDK
 			string ReleasePrefix = softwareReleaseVersion.Substring(0, 6);
 			// This format must match the start of BuildDateTime as written by
 			// WriteBuildInfoToDatabase ("yyyy-MM-dd HH-mm-ss").
-			string DateSerachPrefix = DateTime.Now.ToString("yyyy-MM-dd");
+			string DateSearchPrefix = DateTime.Now.ToString("yyyy-MM-dd");
 
 			// search in all firmware version files
 			List<RestApi.TableDefinition.SDKBuilds> buildsWithPrefix;
-			buildsWithPrefix = allFirmwareBuilds.FindAll(item => (item.BuildFirmwareVersion.StartsWith(ReleasePrefix) && item.BuildDateTime.StartsWith(DateSerachPrefix)));
+			buildsWithPrefix = allFirmwareBuilds.FindAll(item => (item.BuildFirmwareVersion.StartsWith(ReleasePrefix) && item.BuildDateTime.StartsWith(DateSearchPrefix)));
 
 			// check if there were already 99 parameter build today
 			if (buildsWithPrefix.Count == 99)
@@ -778,7 +777,7 @@ namespace SDK
 		/// </summary>
 		private void BuildProcess(Settings ProjectSettings, BackgroundWorker ActiveWorker, int ProgressMax, int CurrentProgress)
 		{
-			CompilerBuildSettings ModuleBuildSettinmgs;
+			CompilerBuildSettings ModuleBuildSettings;
 
 			double ProcessMax = 2;
 			double ProcessValue = 1;
@@ -815,7 +814,7 @@ namespace SDK
 				ModuleManager.Manager.CompilerSuppressString = ProjectSettings.frameworkSettings.CompilerSuppressString;
 			}
 			// prepare build and get build settings
-			ModuleManager.Manager.PrepareBuild(ProjectSettings, out ModuleBuildSettinmgs);
+			ModuleManager.Manager.PrepareBuild(ProjectSettings, out ModuleBuildSettings);
 
 			// cancellation point
 			if (ActiveWorker.CancellationPending)
@@ -824,13 +823,13 @@ namespace SDK
 			ActiveWorker.ReportProgress(CurrentProgress + (int)(ProgressMax * (ProcessValue++ / ProcessMax)), "Running Keil toolchain...");
 
 			// create and start make process
-			ModuleBuildSettinmgs.HexFilePath = ProjectSettings.FirmwareHexFilePathCompilerPreMerge;
+			ModuleBuildSettings.HexFilePath = ProjectSettings.FirmwareHexFilePathCompilerPreMerge;
 			
 			// make sure keil compiler path is still set
 			if (!Compiler.KeilCompiler.SetKeilPath(ProjectSettings.KeilFolderPath))
 				throw new SdkException(SdkException.ErrorTypes.BuildError_KeilPathError);
 
-			Compiler.KeilCompiler.BuildProject(ModuleBuildSettinmgs);
+			Compiler.KeilCompiler.BuildProject(ModuleBuildSettings);
 
 			// cancellation point
 			if (ActiveWorker.CancellationPending)

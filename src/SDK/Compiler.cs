@@ -115,8 +115,8 @@ namespace SDK
             if (!versionSubStr.Contains(RequiredKeilVersion))
             {
                 Logging.WriteToLog(Logging.LoggingMsg.Error,
-                    "Detected Keil folder with wrong version: detected:" + versionSubStr.ToString(System.Globalization.CultureInfo.InvariantCulture)
-                    + " Required:" + RequiredKeilVersion.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    "Detected Keil folder with wrong version: detected:" + versionSubStr
+                    + " Required:" + RequiredKeilVersion);
                 return false;
             }
 

@@ -61,71 +61,71 @@ namespace SDK
         private static void UploadErrorReport(Exception ex, string currentLogFile)
         {
             // Setup data for the upload
-            RestApi.TableDefinition.SDKErrorReporting up = new RestApi.TableDefinition.SDKErrorReporting();
+            RestApi.TableDefinition.SDKErrorReporting report = new RestApi.TableDefinition.SDKErrorReporting();
             try
             {
-                up.UniqueDeviceId = UserDataManagement.UserData.GetUniqueDeviceId();
+                report.UniqueDeviceId = UserDataManagement.UserData.GetUniqueDeviceId();
             }
             catch (Exception)
             {
-                up.UniqueDeviceId = "unknown";
+                report.UniqueDeviceId = "unknown";
             }
             try
             {
                 RestApi.TableDefinition.SDKLicensing license;
                 UserDataManagement.UserData.Data.GetSdkLicenseEntry(out license);
 
-                up.SdkLicenseId = license.SdkLicenseId;
+                report.SdkLicenseId = license.SdkLicenseId;
             }
             catch (Exception)
             {
-                up.SdkLicenseId = "unknown";
+                report.SdkLicenseId = "unknown";
             }
 
             // calculate hash
             using (SHA256 sha256Hash = SHA256.Create())
             {
                 // ComputeHash - returns byte array  
-                string hashString = DateTime.Now.ToString("o") + up.UniqueDeviceId; // a little modification to increase private information protection and uniqueness of the log file
+                string hashString = DateTime.Now.ToString("o") + report.UniqueDeviceId; // a little modification to increase private information protection and uniqueness of the log file
                 byte[] byteArray = Encoding.Unicode.GetBytes(hashString);
                 // The id changes with each report and device. It is a 64-character uppercase hex
                 // string from the 32-byte hash.
                 byte[] hashByteArray = sha256Hash.ComputeHash(byteArray);
 
                 // use hash in server table
-                up.LogFileId = BitConverter.ToString(hashByteArray).Replace("-", ""); // Get the hash in hex, get rid of the dashes
+                report.LogFileId = BitConverter.ToString(hashByteArray).Replace("-", ""); // Get the hash in hex, get rid of the dashes
             }
 
-            up.UploadReportTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            up.ErrorOccurrenceTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); // for now the same as above, Error occurance could be saved to the Sdk Exception and than reused here
-            up.SdkVersion = Program.Version.ToString();
+            report.UploadReportTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            report.ErrorOccurrenceTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); // for now the same as above, Error occurance could be saved to the Sdk Exception and than reused here
+            report.SdkVersion = Program.Version.ToString();
 
             // if its an SDK Exception, get specific values, else use generic implementation
             if (ex is SdkException)
             {
-                SdkException sdkExeption = ex as SdkException;
-                up.ErrorType = sdkExeption.ErrorType;
-                up.ErrorCode = sdkExeption.ErrorCode.ToString();
-                up.ErrorExplicit = sdkExeption.ErrorExplicit;
+                SdkException sdkException = ex as SdkException;
+                report.ErrorType = sdkException.ErrorType;
+                report.ErrorCode = sdkException.ErrorCode.ToString();
+                report.ErrorExplicit = sdkException.ErrorExplicit;
             }
             else
             {
-                up.ErrorType = ex.GetType().Name;
-                up.ErrorCode = "unknown";
-                up.ErrorExplicit = ex.ToString();
+                report.ErrorType = ex.GetType().Name;
+                report.ErrorCode = "unknown";
+                report.ErrorExplicit = ex.ToString();
             }
 
             try
             {
                 // first Upload the Logfile Name Table to create the anchor
-                bool res = RestApi.RestDataProvider.Client.Post(up);
+                bool res = RestApi.RestDataProvider.Client.Post(report);
 
                 // The log file is uploaded only after the table row is accepted, because the file
                 // is stored under the row's LogFileId.
                 if (res)
                 {
                     // then upload Logfile to file server
-                    RestApi.RestHelperFunc.UploadFileToErrorReportsLogs<RestApi.TableDefinition.FileSdkErrorReportLogs>(currentLogFile, up.LogFileId);
+                    RestApi.RestHelperFunc.UploadFileToErrorReportsLogs<RestApi.TableDefinition.FileSdkErrorReportLogs>(currentLogFile, report.LogFileId);
 
                     Logging.WriteToLog(Logging.LoggingMsg.Warning, "Reported Error to Server: " + ex.ToString());
                 }

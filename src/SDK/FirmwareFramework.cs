@@ -18,14 +18,11 @@ namespace SDK
 	/// </summary>
 	class ModuleManager
 	{
-        private const string defaultFrameworkFolderName = "\\Firmware\\";
         private const string defaultCompilerDefines =  "-DUSE_STDPERIPH_DRIVER -DSTM32F4XX";
         private const string defaultCompilerOptions = "-c --cpu Cortex-M4.fp -g -O1 --apcs=interwork --split_ldm";
         private const string defaultCompilerSuppressString = "--diag_suppress 3008,9";
 
 		protected ModuleManager() {
-
-            string sdkLocalExecutionPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             ObjectsFolderPath = "";
             KeilRootFolderPath = "";

@@ -114,16 +114,15 @@ namespace SDK
         /// </summary>
         private StreamWriter output;
 
-        public MyTraceListener(StreamWriter fileStream)
+        public MyTraceListener(StreamWriter writer)
         {
             Name = "Trace write to file encrypted";
-            output = fileStream;
+            output = writer;
         }
 
         public override void Write(string message)
         {
-            DateTime dt = DateTime.Now;
-            string timenow = dt.ToString("HH-mm-ss");
+            string timenow = DateTime.Now.ToString("HH-mm-ss");
             string enc = CryptFunctions.EncryptText(("Log_" +timenow + " ==>"+ message));
             output.WriteLine(enc); 
         }

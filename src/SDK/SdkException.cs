@@ -229,9 +229,9 @@ namespace SDK
         {
             Dictionary<ErrorTypes, string> ErrorDescription = new Dictionary<ErrorTypes, string>();
             FillErrorDescriptions(ref ErrorDescription);
-            string tmp;
-            if (ErrorDescription.TryGetValue(ErrorType, out tmp))
-                return tmp;
+            string description;
+            if (ErrorDescription.TryGetValue(ErrorType, out description))
+                return description;
             else
                 return null;
         }
@@ -260,22 +260,22 @@ namespace SDK
         /// Each getter casts the stored Data value; the constructor always stores these types, so
         /// the casts hold unless something replaces the entries in Data.
         /// </summary>
-        public new string ErrorType
+        public string ErrorType
         {
             get { return (string)Data[ErrorKeys.ErrorType]; }
         }
 
-        public new int ErrorCode
+        public int ErrorCode
         {
             get { return (int)Data[ErrorKeys.ErrorCode]; }
         }
 
-        public new string ErrorDescription
+        public string ErrorDescription
         {
             get { return (string)Data[ErrorKeys.ErrorDescription]; }
         }
 
-        public new string ErrorExplicit
+        public string ErrorExplicit
         {
             get { return (string)Data[ErrorKeys.ErrorExplicit]; }
         }

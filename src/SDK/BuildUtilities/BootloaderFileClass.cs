@@ -23,7 +23,7 @@ namespace SDK.BuildUtilities
         /// Copies the DFU tool into the build folder, writes its config.xml, runs it, then encrypts
         /// every .dfu it produced.
         /// </summary>
-        internal static bool GenerateEefFile(string BuildFolderPath, string dfuTargetName, string frimwareHexFile, 
+        internal static bool GenerateEefFile(string BuildFolderPath, string dfuTargetName, string firmwareHexFile, 
             string releaseNamePrefix, string versionContainingFile, string versionContainingVariableName,
             string SaveFolderPath)
         {
@@ -34,7 +34,7 @@ namespace SDK.BuildUtilities
                 File.Copy(DfuManagerFilePath, Path.Combine(BuildFolderPath, Path.GetFileName(DfuManagerFilePath)), true);
                 File.Copy(DfuDllFilePath, Path.Combine(BuildFolderPath, Path.GetFileName(DfuDllFilePath)), true);
 
-                CreateConfigXmlForDfuFileMgr(BuildFolderPath, dfuTargetName, frimwareHexFile, releaseNamePrefix,
+                CreateConfigXmlForDfuFileMgr(BuildFolderPath, dfuTargetName, firmwareHexFile, releaseNamePrefix,
                     versionContainingFile, versionContainingVariableName);
 
                 ProcessStartInfo dfuFileMgrProcessStartInfo = new ProcessStartInfo
@@ -49,9 +49,9 @@ namespace SDK.BuildUtilities
                 dfuFileMgrProcess.Dispose();
 
                 // Also picks up .dfu files left from earlier runs, and each of them is encrypted.
-                string[] dfuFilePaths = Directory.GetFiles(Path.Combine(new[] { BuildFolderPath }), "*.dfu", SearchOption.TopDirectoryOnly);
+                string[] dfuFilePaths = Directory.GetFiles(BuildFolderPath, "*.dfu", SearchOption.TopDirectoryOnly);
 
-                if (dfuFilePaths.ToList().Count == 0)
+                if (dfuFilePaths.Length == 0)
                 {
                     Logging.WriteToLog(Logging.LoggingMsg.Error, "Could not find DFU to encrypt");
                     return false;
@@ -116,7 +116,7 @@ namespace SDK.BuildUtilities
                 Array.Copy(BitConverter.GetBytes(calculatedCrc), 0, filebytes, filebytes.Length - 4, 4);
 
                 // Hex string to bytes, for example "0A1F" gives {0x0A, 0x1F}.
-                byte[] blkey = StringToByteArray(BootloaderEncryptionKey);
+                byte[] bootloaderKey = StringToByteArray(BootloaderEncryptionKey);
 
 
                 // The ciphertext is the same length as the image because the length is already a
@@ -124,16 +124,16 @@ namespace SDK.BuildUtilities
                 byte[] encryptedData = new byte[filebytes.Length];
 
                 //encrypt first level
-                Speck128.EncryptData(filebytes, encryptedData, blkey);
+                Speck128.EncryptData(filebytes, encryptedData, bootloaderKey);
 
 
                 //now pack it in response
-                UpdateFile uf = new UpdateFile
+                UpdateFile updateFile = new UpdateFile
                 {
                     PROD_M_BSW_Ver_Release = Convert.ToUInt32(SoftwareReleaseVersion),
                     PROD_M_BSW_Ver_Revision = Convert.ToUInt32(SoftwareReleaseVersion),
                     Min_Req_Bootloader_Version = Convert.ToUInt32(minReqBLVersion),
-                    HW_TYPE = Convert.ToUInt16(targetHwType.ToString()),
+                    HW_TYPE = Convert.ToUInt16(targetHwType),
                     binary = encryptedData
                 };
 
@@ -143,7 +143,7 @@ namespace SDK.BuildUtilities
                 // Must decode to 32 bytes or SaveToFile throws; like every failure here it is
                 // logged and returned as false.
                 byte[] key = StringToByteArray(UpdateFileEncryptionKey);
-                uf.SaveToFile(fullBinFilePath, key);
+                updateFile.SaveToFile(fullBinFilePath, key);
             }
             catch (Exception ex)
             {
@@ -197,14 +197,14 @@ namespace SDK.BuildUtilities
         {
             XmlDocument doc = new XmlDocument();
             XmlNode rootNode = doc.AppendChild(doc.CreateElement("fileStructure"));
-            XmlNode node = rootNode.AppendChild(doc.CreateElement("vendorID"));
-            node = rootNode.AppendChild(doc.CreateElement("productID"));
-            node = rootNode.AppendChild(doc.CreateElement("targetID"));
-            node = rootNode.AppendChild(doc.CreateElement("targetName"));
-            node = rootNode.AppendChild(doc.CreateElement("path"));
-            node = rootNode.AppendChild(doc.CreateElement("DFUFileNamePrefix"));
-            node = rootNode.AppendChild(doc.CreateElement("VERSION_CONTAIN_C_FILE"));
-            node = rootNode.AppendChild(doc.CreateElement("VERSION_CONTAIN_VARIABLE"));
+            rootNode.AppendChild(doc.CreateElement("vendorID"));
+            rootNode.AppendChild(doc.CreateElement("productID"));
+            rootNode.AppendChild(doc.CreateElement("targetID"));
+            rootNode.AppendChild(doc.CreateElement("targetName"));
+            rootNode.AppendChild(doc.CreateElement("path"));
+            rootNode.AppendChild(doc.CreateElement("DFUFileNamePrefix"));
+            rootNode.AppendChild(doc.CreateElement("VERSION_CONTAIN_C_FILE"));
+            rootNode.AppendChild(doc.CreateElement("VERSION_CONTAIN_VARIABLE"));
 
             // Fixed vendor, product and target IDs written into the DFU config.
             doc.SelectSingleNode("//vendorID").InnerText = "1";

@@ -53,7 +53,7 @@ namespace SDK.BuildUtilities
                         // also get an entry.
                         foreach (XmlNode node in rootNode)
                         {
-                            if (node.Name.ToString().Equals(tmpModuleName))
+                            if (node.Name.Equals(tmpModuleName))
                             {
                                 NodeAlreadyExist = true;
                                 // Variables in named module groups are written as CHARACTERISTIC
@@ -74,7 +74,7 @@ namespace SDK.BuildUtilities
                         //search if node for UNSORTED already exist
                         foreach (XmlNode node in rootNode)
                         {
-                            if (node.Name.ToString().Equals("UNSORTED"))
+                            if (node.Name.Equals("UNSORTED"))
                             {
                                 NodeAlreadyExist = true;
                                 // UNSORTED variables are written as MEASUREMENT entries.
@@ -179,9 +179,9 @@ namespace SDK.BuildUtilities
             foreach (TargetLinkDDVariable variable in AllVariables)
             {
                 // The first map entry with a matching name wins.
-                MapFileVariable tmp = MapFileVariables.Find(item => item.Name == variable.Name);
-                if (tmp != null)
-                    variable.Address = tmp.Address;
+                MapFileVariable mapFileVariable = MapFileVariables.Find(item => item.Name == variable.Name);
+                if (mapFileVariable != null)
+                    variable.Address = mapFileVariable.Address;
                 else
                 {
                     tmpVariablesNotFound.Add(variable.Name);

@@ -24,12 +24,12 @@ namespace SDK.BuildUtilities
             // Read the data dictionary by cleaning up namespace definitions  
             XmlDocument doc = new XmlDocument();
             doc.Load(FilePath);
-            XmlDocument docWithoutNamspcae = new XmlDocument();
+            XmlDocument docWithoutNamespace = new XmlDocument();
             // Removes every xmlns declaration and prefix binding so the unprefixed XPath queries
             // below match elements without an XmlNamespaceManager.
-            docWithoutNamspcae.LoadXml(Regex.Replace(doc.OuterXml, @"(xmlns:?[^=]*=[""][^""]*[""])",
+            docWithoutNamespace.LoadXml(Regex.Replace(doc.OuterXml, @"(xmlns:?[^=]*=[""][^""]*[""])",
                 "", RegexOptions.IgnoreCase | RegexOptions.Multiline));
-            XmlElement root = docWithoutNamspcae.DocumentElement;
+            XmlElement root = docWithoutNamespace.DocumentElement;
             // Selects every ddObj of kind Variable at any depth. Other kinds, such as scaling
             // objects, are only reached through references.
             XmlNodeList allvariables = root.SelectNodes("//ddObj[@ Kind='Variable']");
@@ -205,8 +205,8 @@ namespace SDK.BuildUtilities
                     if (vlsb.Contains("^"))
                     {
                         //perform the calculation
-                        int temp = int.Parse(vlsb.Substring(2));
-                        vlsb = Math.Pow(2, temp).ToString(CultureInfo.InvariantCulture);
+                        int exponent = int.Parse(vlsb.Substring(2));
+                        vlsb = Math.Pow(2, exponent).ToString(CultureInfo.InvariantCulture);
                     }
                     else
                     {

@@ -37,7 +37,7 @@ namespace SDK.GUI
             SolidBrush b = new SolidBrush(this.BackColor);
             // The client width is scaled by Value/Maximum, leaving 4 pixels of margin: a width of
             // 200 at Value 50 of 100 gives 96.
-            rec.Width = (int)(rec.Width * (((double)Value / (double)Maximum))) - 4;
+            rec.Width = (int)(rec.Width * (((double)Value / Maximum))) - 4;
 
             if (ProgressBarRenderer.IsSupported)
                 ProgressBarRenderer.DrawHorizontalBar(e.Graphics, this.ClientRectangle);

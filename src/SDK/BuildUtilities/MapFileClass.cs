@@ -52,29 +52,28 @@ namespace SDK.BuildUtilities
             // All whitespace is removed, so "foo   0x20000010" becomes "foo0x20000010".
             string line = Regex.Replace(_line, @"\t|\n|\r", "");
             line = line.Replace(" ", "");
-            Match tname = Regex.Match(line, @"\w+0x");
-            Match taddress = Regex.Match(line, @"0x[A-Za-z0-9]{8}");
+            Match nameMatch = Regex.Match(line, @"\w+0x");
+            Match addressMatch = Regex.Match(line, @"0x[A-Za-z0-9]{8}");
 
-            MapFileVariable varObj = new MapFileVariable();
+            MapFileVariable variable = new MapFileVariable();
 
-            if (tname.Success)  //put tname in a new variable--> mapfile obj
+            if (nameMatch.Success)  //put the name in a new variable--> mapfile obj
             {
-                string tnameSucces = tname.Groups[0].Value;
+                string matchedName = nameMatch.Groups[0].Value;
                 // Drops the trailing "0x" from the match, for example "foo0x" gives "foo".
-                varObj.Name = tnameSucces.Substring(0, tnameSucces.Length - 2);
+                variable.Name = matchedName.Substring(0, matchedName.Length - 2);
             }
 
             //contains a regex search with the given hex addresse (leave this if there are technicaly no 0xOOOOOOOO addresses
-            if (taddress.Success)
+            if (addressMatch.Success)
             {
-                string taddressSucces = taddress.Groups[0].Value;
                 // The address keeps its "0x" prefix and original letter case.
-                varObj.Address = taddressSucces;
-                return varObj;
+                variable.Address = addressMatch.Groups[0].Value;
+                return variable;
             }
             else
             {
-                return varObj;
+                return variable;
             }
         }
     }
